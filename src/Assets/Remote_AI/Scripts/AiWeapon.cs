@@ -1,0 +1,17 @@
+public interface AiWeapon
+{
+    float disiredDistance
+    {
+        get;
+    }
+
+    float minDist
+    {
+        get;
+    }
+
+    float maxDist
+    {
+        get;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class BossHealthBarPoint : Pickup {
+
+	public Wave wave;
+
+	protected override void Action(Player player){
+
+	}
+}

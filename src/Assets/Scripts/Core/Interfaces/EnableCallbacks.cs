@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface EnableCallbacks
+{
+    void OnEnable();
+    void OnDisable();
+}

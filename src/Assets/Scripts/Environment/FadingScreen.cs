@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IFadingScreen
+{
+    float alpha { get; }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface CloseRangeWeapon
+{
+    void HitEnemy(Enemy target, Vector3 collTarget);
+    void HitPlayer();
+}

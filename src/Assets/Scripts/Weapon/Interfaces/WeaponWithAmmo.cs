@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface WeaponWithAmmo
+{
+    int ammo { get; }
+    void GiveAmmo(int amount);
+}
