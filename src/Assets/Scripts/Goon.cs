@@ -430,7 +430,7 @@ public class Goon : Enemy
 				player.controls.canBeAttacked &&
 				blocking &&	
 				isPlayerDangerous() &&
-				player.weaponControl.activeWeapon != null && player.weaponControl.activeWeapon.weaponType == WeaponType.Weapon){
+				player.weaponControl.activeWeapon != null && player.weaponControl.activeWeapon.weaponType == WeaponType.LongRange){
 				
 				keepBlocking = true;
 			}
@@ -489,7 +489,7 @@ public class Goon : Enemy
 	
 	private bool isPlayerDangerous(){
 		if(player.weaponControl.activeWeapon.active){
-			if(player.weaponControl.activeWeapon.weaponType == WeaponType.Weapon || 
+			if(player.weaponControl.activeWeapon.weaponType == WeaponType.LongRange || 
 				player.weaponControl.activeWeapon.weaponType == WeaponType.CloseRange &&
 				Vector3.Distance(player.control.position, transform.position) < 1.5f &&
 				player.control.isFacing(transform.position))

@@ -298,7 +298,7 @@ public class Element2D : MonoBehaviour
 				anchorMode = true;
 			}
 		}
-		if (selected && anchorMode && aspectSettings.anchor.anchorType != AnchorType.none)
+		if (selected && anchorMode && aspectSettings.anchor.anchorType != PivotType.none)
 		{
 			SetAnchor();
 		}
@@ -448,7 +448,7 @@ public class Element2D : MonoBehaviour
 			{
 				DrawIcon(Master2D.pivotIcon, rotation.pivot, Master2D.pivotColor);
 			}
-			if (aspectSettings.anchor.anchorType != AnchorType.none)
+			if (aspectSettings.anchor.anchorType != PivotType.none)
 			{
 				DrawIcon(Master2D.anchorIcon, aspectSettings.anchor.anchorPoint, Master2D.anchorColor);
 			}

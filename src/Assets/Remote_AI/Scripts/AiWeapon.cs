@@ -1,4 +1,4 @@
-public interface AiWeapon
+public interface AiWeapon : Weapon
 {
     float disiredDistance
     {

@@ -10,7 +10,7 @@ public enum EasingType { none, easeIn, easeOut, easeInOut, easeInOutMild }
 
 public enum PivotType { none, fixedAlign, freeAlign }
 
-public enum StyleType { image, button, toggle, textField, textArea, box, label, identifier }
+public enum StyleType { image, button, toggle, textField, textArea, box, label, identifier, texture }
 
 public enum StyleWrap { clamp, repeat }
 

@@ -68,7 +68,7 @@ public class Player : MonoBehaviour {
 	}
 	
 	public void DoDamage(Damage damage){
-		if (Game.state != GameState.loaded) return;
+		if (Game.state != Game.State.Playing) return;
 		
 		Damage d = damage.copy;
 		

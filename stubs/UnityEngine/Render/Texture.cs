@@ -1,0 +1,31 @@
+// Stand-in for Unity's engine: Texture, Texture2D (real pixels), RenderTexture and their enums.
+using System;
+
+namespace UnityEngine {
+	public enum TextureFormat { ARGB32 = 5 }
+	public enum TextureWrapMode { Repeat, Clamp }
+
+	public class Texture : Object {
+		internal int w, h;
+		public int width { get { return w; } }
+		public int height { get { return h; } }
+		public TextureWrapMode wrapMode;
+	}
+
+	public sealed class Texture2D : Texture {
+		Color[] pixels;
+		public Texture2D(int width, int height) { w = width; h = height; pixels = new Color[width * height]; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		public Color GetPixel(int x, int y) { return pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)]; }
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
+		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+	}
+
+	public sealed class RenderTexture : Texture {
+		public static RenderTexture active;
+		public RenderTexture(int width, int height, int depth) { w = width; h = height; }
+	}
+}
