@@ -6,7 +6,7 @@ using UnityEngine;
 public static class Scenes {
 	public const int W = 960, H = 600;
 	static readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
-	static GameObject mike, owen, amanda, goon;
+	static GameObject mike, owen, amanda, goon, shuriken;
 	static CharacterInfo[] characters;
 
 	public static void Register() {
@@ -15,8 +15,8 @@ public static class Scenes {
 		Engine.AddScene("_Init", Init);
 		Engine.AddScene("_IntroScreen", Intro);
 		Engine.AddScene("_SelectionScreen", Selection);
-		Engine.AddScene("Level_1", () => Level(false));
 		Engine.AddScene("Level_Traffic", () => Level(true));
+		Engine.AddScene("Level_1", () => Level(false));
 	}
 
 	static GameObject Obj(string name, string tag, params Type[] comps) { return Add(new GameObject(name), tag, comps); }
@@ -136,22 +136,10 @@ public static class Scenes {
 		GameObject gui = Obj("GUI_Init", null, typeof(DontDestroy));
 		for (int i = 0; i < 4; i++) El(gui, "AV_BUTTON_" + i, 740 + i * 52, 12, 44, 44);
 		El(gui, "AV_BG", 720, 6, 234, 56);
-		El(gui, "DIALOG_BOX", 230, 150, 500, 300);
-		El(gui, "DIALOG_BG", 230, 150, 500, 300);
-		El(gui, "DIALOG_TITLE", 350, 165, 360, 40);
-		El(gui, "DIALOG_TEXT", 350, 210, 360, 160);
-		El(gui, "DIALOG_BUTTON", 530, 390, 180, 44);
-		El(gui, "DIALOG_CONTINUE", 530, 390, 180, 44);
-		El(gui, "DIALOG_QUIT", 250, 390, 180, 44);
-		El(gui, "DIALOG_PORTRAIT", 245, 165, 95, 130);
-		El(gui, "DIALOG_ALTPORTRAIT", 245, 165, 95, 130);
 		El(gui, "CONTROLS", 80, 420, 800, 150, 6, 3);
-		El(gui, "LOGO", 330, 10, 300, 100, 0, 0, Tex("logo"));
-		Element2D pauseText = El(gui, "PAUSE_TEXT", 330, 130, 300, 60);
-		Element2D pauseContinue = El(gui, "PAUSE_CONTINUE", 380, 340, 200, 50);
 
 		Obj("HUDCamera", null, typeof(DontDestroy), typeof(Camera), typeof(HUDIconLayer));
-		C<ButtonManager>(Obj("ButtonManager", "ButtonManager", typeof(DontDestroy), typeof(ButtonManager))).selectKeys = new List<KeyCode> { KeyCode.Return };
+		C<ButtonManager>(Obj("ButtonManager", "ButtonManager", typeof(DontDestroy), typeof(ButtonManager))).selectKeys = new List<KeyCode> { KeyCode.Return, KeyCode.KeypadEnter };
 
 		ManagedAudio audio = C<ManagedAudio>(Obj("ManagedAudio", null, typeof(DontDestroy), typeof(ManagedAudio)));
 		foreach (string n in clipNames) audio.clips.Add(Clip(n, "sfx", 0.5f));
@@ -177,24 +165,6 @@ public static class Scenes {
 		string[] keys = { "controls_move", "controls_jump", "controls_attack", "controls_block", "controls_weapon", "controls_pause" };
 		for (int i = 0; i < keys.Length; i++) controls.controls.Add(new Controls.Control { textID = keys[i], icon = Tex("icon_" + keys[i]), column = i });
 
-		DialogWriter dialog = C<DialogWriter>(Obj("Dialog", "Dialog", typeof(DontDestroy), typeof(DialogWriter)));
-		dialog.background = Tex("dialog_bg");
-		dialog.closeOnKey = new[] { KeyCode.Return, KeyCode.Escape };
-		dialog.backgroundStyleName = "dialog_bg";
-		dialog.titleStyleName = "dialog_title";
-		dialog.textStyleName = "dialog_text";
-		dialog.buttonStyleName = "button";
-
-		PauseScreen pause = C<PauseScreen>(Obj("Pause", "Pause", typeof(DontDestroy), typeof(PauseScreen)));
-		pause.dialog = dialog;
-		pause.portrait = Tex("gramps");
-		pause.pauseTextStyle = "pause";
-		pause.buttonStyle = "button";
-		pause.pauseText = "paused";
-		pause.continueButton = pauseContinue;
-		pause.element2D = pauseText;
-		pause.camSettings = Shade(0.6f, 0.8f);
-
 		GameObject av = Obj("AVButtons", "AVButtons", typeof(DontDestroy));
 		AVButtons bar = Add(av, null, new[] { typeof(AVButtons) }).GetComponent<AVButtons>();
 		string[] ids = { "audio", "fullscreen", "help", "close" };
@@ -210,6 +180,7 @@ public static class Scenes {
 			b.disabledIcon = Tex("av_" + ids[i] + "_disabled");
 			bar.buttons[i] = new AVButtons.Button(ids[i], b);
 		}
+		((HelpButton)bar.buttons[2].button).toggleWithKey = new[] { KeyCode.H };
 		AudioButton ab = (AudioButton)bar.buttons[0].button;
 		ab.onIcon = Tex("av_audio_on"); ab.onHover = Tex("av_audio_on_hover"); ab.offIcon = Tex("av_audio_off"); ab.offHover = Tex("av_audio_off_hover");
 		FullscreenButton fb = (FullscreenButton)bar.buttons[1].button;
@@ -245,7 +216,7 @@ public static class Scenes {
 		Element2D start = El(gui, "SELECTION_START", 760, 540, 180, 50);
 		LevelInfo[] levels = {
 			new LevelInfo { id = 1, scene = "Level_1", name = "level_1", description = "level_1_description" },
-			new LevelInfo { id = 2, scene = "Level_Traffic", name = "level_2", description = "level_2_description" } };
+			new LevelInfo { id = 2, forceUnlock = true, scene = "Level_Traffic", name = "level_2", description = "level_2_description" } };
 		foreach (LevelInfo l in levels) {
 			l.preview = Tex("level_" + l.id + "_preview");
 			l.thumbnailNormal = Tex("level_" + l.id + "_thumb");
@@ -311,13 +282,27 @@ public static class Scenes {
 		return clip;
 	}
 
-	static void Clips(Animation a, params AnimationClip[] clips) { foreach (AnimationClip c in clips) a.AddClip(c, c.name); }
+	// Actions play on layer 1, over the idle and run loops that CharAnim cross-fades every frame.
+	static void Clips(Animation a, params AnimationClip[] clips) {
+		foreach (AnimationClip c in clips) {
+			a.AddClip(c, c.name);
+			a[c.name].layer = c.name == "idle" || c.name == "run" ? 0 : 1;
+		}
+	}
 
 	static MeleeCollider Melee(GameObject parent, string name) {
 		GameObject g = Child(parent, name, typeof(BoxCollider), typeof(MeleeCollider));
 		C<BoxCollider>(g).isTrigger = true;
 		g.transform.localPosition = new Vector3(0.5f, 1, 0);
 		return C<MeleeCollider>(g);
+	}
+
+	static GameObject Shuriken() {
+		if (shuriken) return shuriken;
+		shuriken = Prefab("Shuriken", null, typeof(SphereCollider), typeof(MeshRenderer), typeof(Shuriken));
+		C<SphereCollider>(shuriken).isTrigger = true;
+		C<SphereCollider>(shuriken).radius = 0.2f;
+		return shuriken;
 	}
 
 	// The player prefab: the parts Char.Awake and its parts fetch, under the names they look for.
@@ -363,10 +348,7 @@ public static class Scenes {
 			Melee(gfx, m);
 
 		Projectiles proj = C<Projectiles>(Child(p, "Projectiles", typeof(Projectiles)));
-		GameObject shuriken = Prefab("Shuriken", null, typeof(SphereCollider), typeof(MeshRenderer), typeof(Shuriken));
-		C<SphereCollider>(shuriken).isTrigger = true;
-		C<SphereCollider>(shuriken).radius = 0.2f;
-		proj.prefab_Shuriken = shuriken;
+		proj.prefab_Shuriken = Shuriken();
 		proj.groundPunchEffect = Prefab("GroundPunchEffect", null, typeof(ParticleEmitter));
 		proj.invisibilityEffect = Prefab("InvisibilityEffect", null, typeof(ParticleEmitter));
 
@@ -413,6 +395,31 @@ public static class Scenes {
 		return p;
 	}
 
+	// A goon prefab: Goon and its parts on the root, with the Animation whose events Goon.DistributeAnimEvents takes.
+	static GameObject Goon() {
+		if (goon) return goon;
+		goon = Prefab("MeleeGoon", "Enemy", typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animation), typeof(SkinnedMeshRenderer),
+			typeof(AnimationProperties), typeof(CharacterHitFlash), typeof(Goon), typeof(EnemyWalker), typeof(GoonAnim), typeof(GoonWeaponControl));
+		C<CapsuleCollider>(goon).center = new Vector3(0, 1, 0);
+		C<Rigidbody>(goon).constraints = RigidbodyConstraints.FreezeRotation;
+		Goon g = C<Goon>(goon);
+		g.leftHand = Child(goon, "LeftHand").transform;
+		g.rightHand = Child(goon, "RightHand").transform;
+		g.leftHandCollider = Melee(goon, "LeftHandCollider");
+		g.rightHandCollider = Melee(goon, "RightHandCollider");
+		g.leftFootCollider = Melee(goon, "LeftFootCollider");
+		g.rightFootCollider = Melee(goon, "RightFootCollider");
+		foreach (MeleeCollider m in new[] { g.leftHandCollider, g.rightHandCollider, g.leftFootCollider, g.rightFootCollider }) m.target = MeleeCollider.Target.Player;
+		g.shurikenGfx = Child(g.rightHand.gameObject, "Shuriken_Gfx", typeof(MeshRenderer));
+		g.prefab_Shuriken = Shuriken();
+		g.deathShader = Shader.Find("Transparent/Diffuse");
+		Clips(C<Animation>(goon), Anim("idle", 1, true), Anim("walk", 1, true), Anim("run", 0.7f, true), Anim("block", 0.3f, false),
+			Anim("fall down", 0.6f, false), Anim("hit", 0.3f, false), Anim("block_hit", 0.3f, false), Anim("knock down", 0.8f, false),
+			Anim("punch1", 0.4f, false, "Melee_StartLethal", "Melee_EndLethal"), Anim("punch2", 0.4f, false, "Melee_StartLethal", "Melee_EndLethal"),
+			Anim("kick1", 0.5f, false, "Melee_StartLethal", "Melee_EndLethal"), Anim("shuriken throw", 0.3f, false, "Shurikens_Throw"));
+		return goon;
+	}
+
 	static void Level(bool traffic) {
 		Obj("CheckForInit", null, typeof(CheckForInit));
 		GameObject gui = Obj("GUI", null);
@@ -435,6 +442,18 @@ public static class Scenes {
 		El(gui, "LEADERBOARD_BG", 480, 240, 310, 270, 0, 0, Tex("leaderboard_bg"));
 		El(gui, "LEADERBOARD_TITLE", 480, 240, 310, 40);
 		El(gui, "LEADERBOARD_TABLE", 480, 280, 310, 220, 4, 10);
+		El(gui, "DIALOG_BOX", 230, 150, 500, 300);
+		El(gui, "DIALOG_BG", 230, 150, 500, 300);
+		El(gui, "DIALOG_TITLE", 350, 165, 360, 40);
+		El(gui, "DIALOG_TEXT", 350, 210, 360, 160);
+		El(gui, "DIALOG_BUTTON", 530, 390, 180, 44);
+		El(gui, "DIALOG_CONTINUE", 530, 390, 180, 44);
+		El(gui, "DIALOG_QUIT", 250, 390, 180, 44);
+		El(gui, "DIALOG_PORTRAIT", 245, 165, 95, 130);
+		El(gui, "DIALOG_ALTPORTRAIT", 245, 165, 95, 130);
+		El(gui, "LOGO", 330, 10, 300, 100, 0, 0, Tex("logo"));
+		Element2D pauseText = El(gui, "PAUSE_TEXT", 330, 130, 300, 60);
+		Element2D pauseContinue = El(gui, "PAUSE_CONTINUE", 380, 340, 200, 50);
 		Element2D submit = El(gui, "RESULT_SUBMIT", 200, 530, 200, 50);
 		Element2D main = El(gui, "RESULT_MAIN", 560, 530, 200, 50);
 
@@ -442,7 +461,9 @@ public static class Scenes {
 		MainCamera(rig);
 		Obj("ShadowSystem", "ShadowSystem", typeof(CharacterShadow));
 		Obj("RopePointManager", "RopePointManager", typeof(RopePointManager));
-		At(Obj("Floor", null, typeof(BoxCollider)), 0, -0.5f, 0).transform.localScale = new Vector3(400, 1, 20);
+		GameObject floor = At(Obj("Floor", null, typeof(BoxCollider)), 0, -0.5f, 0);
+		floor.transform.localScale = new Vector3(400, 1, 20);
+		floor.layer = 8;
 
 		GameObject hudGo = Obj("HUD", "HUD", typeof(HUD));
 		HUD hud = C<HUD>(hudGo);
@@ -484,13 +505,36 @@ public static class Scenes {
 		lb.titleStyleName = "title";
 		lb.entryStyleName = "entry";
 
+		DialogWriter dialog = C<DialogWriter>(Obj("Dialog", "Dialog", typeof(DialogWriter)));
+		dialog.background = Tex("dialog_bg");
+		dialog.closeOnKey = new[] { KeyCode.Return, KeyCode.Escape };
+		dialog.backgroundStyleName = "dialog_bg";
+		dialog.titleStyleName = "dialog_title";
+		dialog.textStyleName = "dialog_text";
+		dialog.buttonStyleName = "button";
+
+		PauseScreen pause = C<PauseScreen>(Obj("Pause", "Pause", typeof(PauseScreen)));
+		pause.dialog = dialog;
+		pause.portrait = Tex("gramps");
+		pause.pauseTextStyle = "pause";
+		pause.buttonStyle = "button";
+		pause.pauseText = "paused";
+		pause.continueButton = pauseContinue;
+		pause.element2D = pauseText;
+		pause.camSettings = Shade(0.6f, 0.8f);
 		Obj("DialogManager", null, typeof(DialogManager));
 		Obj("Scoring", null, typeof(Scoring));
 
-		GameObject spawn = At(Obj("SpawnPoint", null), 0, 0.1f, 0);
-		Wave wave = C<Wave>(At(Obj("Wave", null, typeof(Wave)), 12, 0, 0));
-		wave.requiredForVictory = true;
-		wave.groups = new Group[0];
+		GameObject spawn = At(Obj("SpawnPoint", null), 0, traffic ? 1.6f : 0.1f, 0);
+		if (traffic) {
+			Traffic();
+		} else {
+				GameObject waveGo = At(Obj("Wave", null, typeof(Wave)), 12, 0, 0);
+			Wave wave = C<Wave>(waveGo);
+			wave.requiredForVictory = true;
+			wave.meleeGoon = wave.shurikenGoon = wave.boss = Goon();
+			wave.groups = new[] { new Group { meleeGoons = 1, shurikenGoons = 0, pointA = At(Child(waveGo, "A"), 10, 0.1f, 0).transform, pointB = At(Child(waveGo, "B"), 14, 0.1f, 0).transform } };
+		}
 
 		Game game = C<Game>(Obj("Game", null, typeof(Game)));
 		Characters();
@@ -499,5 +543,34 @@ public static class Scenes {
 		game.music = "music_level";
 		game.deadCamSettings = Shade(0.8f, 1);
 		game.winCamSettings = Shade(0.4f, 0.3f);
+	}
+
+	// The traffic level: lanes of vehicles to jump between, an intro pan, the traffic camera and a scrolling road with oncoming cars.
+	static void Traffic() {
+		TrafficControl tc = C<TrafficControl>(Obj("TrafficControl", "TrafficControl", typeof(TrafficControl)));
+		tc.vehicleSequence = new List<WalkableVehicle>();
+		for (int lane = 0; lane < 2; lane++) {
+			GameObject l = At(Obj("TrafficLane" + lane, "TrafficLane", typeof(TrafficLane)), 0, 0, lane * 4);
+			for (int i = lane; i < 4; i += 2) {
+				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), typeof(WalkableVehicle)), i * 8, 0, lane * 4);
+				v.layer = 8;
+				BoxCollider[] boxes = v.GetComponentsInChildren<BoxCollider>();
+				boxes[0].center = new Vector3(0, 0.75f, 0);
+				boxes[0].size = new Vector3(6, 1.5f, 2);
+				boxes[1].isTrigger = true;
+				boxes[1].center = new Vector3(0, 2, 0);
+				boxes[1].size = new Vector3(6, 1.5f, 2);
+				tc.vehicleSequence.Add(C<WalkableVehicle>(v));
+			}
+		}
+		tc.vehicleSequence.Sort((a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
+		tc.trafficCameraScript = C<TrafficCam>(Obj("TrafficCam", null, typeof(TrafficCam)));
+		GameObject pans = Obj("PanManager", "PanManager", typeof(PanManager));
+		tc.panManager = C<PanManager>(pans);
+		tc.panManager.camPans = new List<CamPan> { new CamPan { transA = At(Child(pans, "PanA"), 30, 6, -12).transform, transB = At(Child(pans, "PanB"), 0, 3, -10).transform, time = 2, useFade = false } };
+		RoadManager road = C<RoadManager>(Obj("RoadManager", "RoadManager", typeof(RoadManager)));
+		road.roadSegments = new[] { Prefab("RoadSegment", null, typeof(MeshRenderer)) };
+		road.opposingTraffic = new[] { Prefab("OncomingCar", null, typeof(MeshRenderer), typeof(BoxCollider)) };
+		road.opposingLanes = new[] { new OpposingLane { offsetZ = -6 } };
 	}
 }

@@ -154,6 +154,6 @@ public class EncryptedPrefs {
 		
 		PlayerPrefs.SetString(key, datas[0]);
 		PlayerPrefs.SetString(hash, datas[1]);
-		Load();
+		loaded = false; Load();
 	}
 }

@@ -61,7 +61,7 @@ public class Music : MonoBehaviour {
 		running = true;
 
 		if(currentClip != null && currentSource != null){
-			currentClip.FadeVolumeFor(currentSource, to, duration);
+			currentClip.FadeVolumeFor(currentSource, 0, duration);
 		}
 
 		AudioSource newSource = null;

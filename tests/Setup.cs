@@ -1,0 +1,4 @@
+using Xunit;
+
+// The stand-in engine is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
