@@ -37,7 +37,7 @@ public static class Program {
 		switch (a[0]) {
 		case "key":
 		case "keys":
-			KeyCode[] keys = a[1].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+			KeyCode[] keys = a[1].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), char.IsDigit(k[0]) ? "Alpha" + k : k, true)).ToArray();
 			foreach (KeyCode k in keys) Engine.Key(k, true);
 			Engine.Frames(Count(a, 2));
 			foreach (KeyCode k in keys) Engine.Key(k, false);
@@ -61,16 +61,23 @@ public static class Program {
 		}
 	}
 
+	// An outline or drop-shadow copy of a later draw: the same text or image and size, a few pixels off.
+	static bool Copy(Engine.Drawn d, Engine.Drawn o) {
+		return d.kind == o.kind && d.text == o.text && d.texture == o.texture && d.rect.width == o.rect.width && d.rect.height == o.rect.height
+			&& Math.Abs(d.rect.x - o.rect.x) <= 4 && Math.Abs(d.rect.y - o.rect.y) <= 4;
+	}
+
 	// Prints the scene and the player, then what the GUI drew, each when it changed since the last print.
 	static void Report() {
 		GameObject player = GameObject.FindWithTag("Char");
 		Char c = player == null ? null : player.GetComponent<Char>();
 		string status = "[scene " + Application.loadedLevelName + (c == null || c.control == null ? "" : ", player " + player.name + " at " + c.control.position) + "]";
 		if (status != lastStatus) Console.WriteLine(lastStatus = status);
-		string drawn = string.Join("\n", Engine.drawn.Select(d => "  " + d));
+		var all = Engine.drawn;
+		string drawn = string.Join("\n", all.Where((d, i) => !all.Skip(i + 1).Take(8).Any(o => Copy(d, o))).Select(d => "  " + d));
 		if (drawn == lastDrawn) return;
 		lastDrawn = drawn;
-		Console.WriteLine("[frame " + Time.frameCount + "] the GUI drew:");
+		Console.WriteLine("[frame " + Time.frameCount + "] the GUI drew (outline and shadow copies left out):");
 		Console.WriteLine(drawn.Length > 0 ? drawn : "  (nothing)");
 	}
 }

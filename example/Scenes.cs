@@ -6,7 +6,7 @@ using UnityEngine;
 public static class Scenes {
 	public const int W = 960, H = 600;
 	static readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
-	static GameObject mike, owen, amanda, goon, shuriken;
+	static GameObject mike, goon, shuriken;
 	static CharacterInfo[] characters;
 
 	public static void Register() {
@@ -103,8 +103,8 @@ public static class Scenes {
 		El(gui, "LOADING_BAR", 280, 290, 400, 30);
 		El(gui, "LOADING_TEXT", 380, 230, 200, 40);
 		El(gui, "LOADING_PERCENTAGE", 380, 330, 200, 40);
-		GameObject go = Obj("LoadingScreen", null);
-		LoadingScreen ls = Add(go, null, new[] { typeof(LoadingScreen) }).GetComponent<LoadingScreen>();
+		GameObject go = Obj("LoadingScreen", null, typeof(LoadingScreen));
+		LoadingScreen ls = C<LoadingScreen>(go);
 		ls.progressBar = Icon(go, "ProgressBar", "LOADING_BAR", Tex("progressbar"), 0, 1, Mat("progressbar", "_AlphaCut"));
 		ls.shaderSettings = Shade(0.5f, 0.5f);
 		ls.textStyle = "text";
@@ -165,8 +165,8 @@ public static class Scenes {
 		string[] keys = { "controls_move", "controls_jump", "controls_attack", "controls_block", "controls_weapon", "controls_pause" };
 		for (int i = 0; i < keys.Length; i++) controls.controls.Add(new Controls.Control { textID = keys[i], icon = Tex("icon_" + keys[i]), column = i });
 
-		GameObject av = Obj("AVButtons", "AVButtons", typeof(DontDestroy));
-		AVButtons bar = Add(av, null, new[] { typeof(AVButtons) }).GetComponent<AVButtons>();
+		GameObject av = Obj("AVButtons", "AVButtons", typeof(DontDestroy), typeof(AVButtons));
+		AVButtons bar = C<AVButtons>(av);
 		string[] ids = { "audio", "fullscreen", "help", "close" };
 		Type[] types = { typeof(AudioButton), typeof(FullscreenButton), typeof(HelpButton), typeof(CloseButton) };
 		bar.buttons = new AVButtons.Button[4];
@@ -216,7 +216,7 @@ public static class Scenes {
 		Element2D start = El(gui, "SELECTION_START", 760, 540, 180, 50);
 		LevelInfo[] levels = {
 			new LevelInfo { id = 1, scene = "Level_1", name = "level_1", description = "level_1_description" },
-			new LevelInfo { id = 2, forceUnlock = true, scene = "Level_Traffic", name = "level_2", description = "level_2_description" } };
+			new LevelInfo { id = 2, scene = "Level_Traffic", name = "level_2", description = "level_2_description" } };
 		foreach (LevelInfo l in levels) {
 			l.preview = Tex("level_" + l.id + "_preview");
 			l.thumbnailNormal = Tex("level_" + l.id + "_thumb");
@@ -263,9 +263,7 @@ public static class Scenes {
 	static CharacterInfo[] Characters() {
 		if (characters == null || !mike) {
 			mike = Player("Mike", 1);
-			owen = Player("Owen", 2);
-			amanda = Player("Amanda", 3);
-			characters = new[] { Info("mike", 1, mike), Info("owen", 2, owen), Info("amanda", 3, amanda) };
+			characters = new[] { Info("mike", 1, mike), Info("owen", 2, Player("Owen", 2)), Info("amanda", 3, Player("Amanda", 3)) };
 		}
 		return characters;
 	}
@@ -357,6 +355,7 @@ public static class Scenes {
 		control.character = c;
 		control.charModel = gfx;
 		C<CharGroundControl>(ground).character = c;
+		C<CharGroundControl>(ground).acceleration = 7;
 		C<CharGroundControl>(ground).superSpeedTrail = C<TrailRenderer>(Child(ground, "SuperSpeedTrail", typeof(TrailRenderer)));
 		C<Player>(p).shockEffect = Prefab("ShockEffect", null, typeof(ParticleEmitter));
 		C<CharSwingControl>(swing).character = c;
@@ -462,7 +461,7 @@ public static class Scenes {
 		Obj("ShadowSystem", "ShadowSystem", typeof(CharacterShadow));
 		Obj("RopePointManager", "RopePointManager", typeof(RopePointManager));
 		GameObject floor = At(Obj("Floor", null, typeof(BoxCollider)), 0, -0.5f, 0);
-		floor.transform.localScale = new Vector3(400, 1, 20);
+		floor.transform.localScale = new Vector3(400, 1, 40);
 		floor.layer = 8;
 
 		GameObject hudGo = Obj("HUD", "HUD", typeof(HUD));
@@ -547,12 +546,13 @@ public static class Scenes {
 
 	// The traffic level: lanes of vehicles to jump between, an intro pan, the traffic camera and a scrolling road with oncoming cars.
 	static void Traffic() {
+		GameObject pans = Obj("PanManager", "PanManager", typeof(PanManager));
 		TrafficControl tc = C<TrafficControl>(Obj("TrafficControl", "TrafficControl", typeof(TrafficControl)));
 		tc.vehicleSequence = new List<WalkableVehicle>();
 		for (int lane = 0; lane < 2; lane++) {
-			GameObject l = At(Obj("TrafficLane" + lane, "TrafficLane", typeof(TrafficLane)), 0, 0, lane * 4);
+			GameObject l = At(Obj("TrafficLane" + lane, "TrafficLane", typeof(TrafficLane)), 0, 0, lane * -4);
 			for (int i = lane; i < 4; i += 2) {
-				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), typeof(WalkableVehicle)), i * 8, 0, lane * 4);
+				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), typeof(WalkableVehicle)), i * 8, 0, lane * -4);
 				v.layer = 8;
 				BoxCollider[] boxes = v.GetComponentsInChildren<BoxCollider>();
 				boxes[0].center = new Vector3(0, 0.75f, 0);
@@ -565,7 +565,6 @@ public static class Scenes {
 		}
 		tc.vehicleSequence.Sort((a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
 		tc.trafficCameraScript = C<TrafficCam>(Obj("TrafficCam", null, typeof(TrafficCam)));
-		GameObject pans = Obj("PanManager", "PanManager", typeof(PanManager));
 		tc.panManager = C<PanManager>(pans);
 		tc.panManager.camPans = new List<CamPan> { new CamPan { transA = At(Child(pans, "PanA"), 30, 6, -12).transform, transB = At(Child(pans, "PanB"), 0, 3, -10).transform, time = 2, useFade = false } };
 		RoadManager road = C<RoadManager>(Obj("RoadManager", "RoadManager", typeof(RoadManager)));
