@@ -32,7 +32,7 @@ namespace UnityEngine {
 		internal bool done { get { return !loops && (speed >= 0 ? time >= length : time <= 0); } }
 		internal void Stop() { enabled = stopAtTarget = false; time = weight = rate = 0; }
 		internal void Start(bool rewindDone) { if (!enabled || rewindDone && done) { time = speed >= 0 ? 0 : length; fresh = true; } enabled = true; stopAtTarget = false; }
-		internal void Fade(float to, float fade, bool stop) { target = to; stopAtTarget = stop; if (fade <= 0 || weight == to) { weight = to; rate = 0; if (stop) Stop(); } else rate = Math.Abs(to - weight) / fade; }
+		internal void Fade(float to, float fade, bool stop) { float r = target == to ? rate : 0; target = to; stopAtTarget = stop; if (fade <= 0 || weight == to) { weight = to; rate = 0; if (stop) Stop(); } else rate = Math.Max(r, Math.Abs(to - weight) / fade); }
 		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 		internal void Step(float dt, GameObject go) {
 			float prev = time, t = time + dt * speed, L = length;
