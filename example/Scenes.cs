@@ -280,24 +280,26 @@ public static class Scenes {
 		return clip;
 	}
 
-	// Actions play on layer 1, over the idle and run loops that CharAnim cross-fades every frame.
+	// Actions play on layer 1, over the idle, walk and run loops that CharAnim and GoonAnim cross-fade every frame.
 	static void Clips(Animation a, params AnimationClip[] clips) {
 		foreach (AnimationClip c in clips) {
 			a.AddClip(c, c.name);
-			a[c.name].layer = c.name == "idle" || c.name == "run" ? 0 : 1;
+			a[c.name].layer = c.name == "idle" || c.name == "walk" || c.name == "run" ? 0 : 1;
 		}
 	}
 
-	static MeleeCollider Melee(GameObject parent, string name) {
+	// In front of the model: the player's model faces its -z (CharControl turns it to look along the old direction), a goon's its +z.
+	static MeleeCollider Melee(GameObject parent, string name, float front = -0.5f) {
 		GameObject g = Child(parent, name, typeof(BoxCollider), typeof(MeleeCollider));
 		C<BoxCollider>(g).isTrigger = true;
-		g.transform.localPosition = new Vector3(0.5f, 1, 0);
+		g.transform.localPosition = new Vector3(0, 1, front);
 		return C<MeleeCollider>(g);
 	}
 
 	static GameObject Shuriken() {
 		if (shuriken) return shuriken;
-		shuriken = Prefab("Shuriken", null, typeof(SphereCollider), typeof(MeshRenderer), typeof(Shuriken));
+		shuriken = Prefab("Shuriken", null, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer), typeof(Shuriken));
+		C<Rigidbody>(shuriken).isKinematic = true;
 		C<SphereCollider>(shuriken).isTrigger = true;
 		C<SphereCollider>(shuriken).radius = 0.2f;
 		return shuriken;
@@ -312,11 +314,13 @@ public static class Scenes {
 		Char c = C<Char>(p);
 		GameObject ground = Child(p, "GroundControl", typeof(CharacterController), typeof(CharGroundControl));
 		ground.tag = "Character";
-		C<CharacterController>(ground).center = new Vector3(0, 1, 0);
+		C<CharacterController>(ground).center = Vector3.zero;
+		C<CharacterController>(ground).radius = 0.35f;
 		GameObject swing = Child(p, "SwingControl", typeof(Rigidbody), typeof(CapsuleCollider), typeof(ConfigurableJoint), typeof(CharSwingControl));
 		swing.tag = "Player";
-		C<CapsuleCollider>(swing).center = new Vector3(0, 1, 0);
+		C<CapsuleCollider>(swing).center = Vector3.zero;
 		GameObject gfx = Child(p, "CharGfxBase", typeof(SkinnedMeshRenderer));
+		gfx.transform.localPosition = new Vector3(0, -1, 0);
 		GameObject shoulder = Child(gfx, "Shoulder");
 		Transform right = Child(gfx, "RightHand").transform, left = Child(gfx, "LeftHand").transform;
 		right.localPosition = new Vector3(0.4f, 1.2f, 0);
@@ -337,7 +341,7 @@ public static class Scenes {
 
 		Child(right.gameObject, "GrappleGun", typeof(MeshRenderer));
 		Child(right.gameObject, "Shuriken_Gfx", typeof(MeshRenderer));
-		Melee(right.gameObject, "Large_staff");
+		Melee(right.gameObject, "Large_staff").gameObject.AddComponent<MeshRenderer>();
 		Child(right.gameObject, "Large_staff_Gfx", typeof(MeshRenderer));
 		GameObject chucks = Child(right.gameObject, "Nunchucks", typeof(MeshRenderer));
 		Child(right.gameObject, "NunchuckGfx", typeof(MeshRenderer));
@@ -354,6 +358,8 @@ public static class Scenes {
 		CharControl control = C<CharControl>(p);
 		control.character = c;
 		control.charModel = gfx;
+		control._targetBone = Child(gfx, "Spine").transform;
+		control._targetBone.localPosition = new Vector3(0, 1.2f, 0);
 		C<CharGroundControl>(ground).character = c;
 		C<CharGroundControl>(ground).acceleration = 7;
 		C<CharGroundControl>(ground).superSpeedTrail = C<TrailRenderer>(Child(ground, "SuperSpeedTrail", typeof(TrailRenderer)));
@@ -401,13 +407,16 @@ public static class Scenes {
 			typeof(AnimationProperties), typeof(CharacterHitFlash), typeof(Goon), typeof(EnemyWalker), typeof(GoonAnim), typeof(GoonWeaponControl));
 		C<CapsuleCollider>(goon).center = new Vector3(0, 1, 0);
 		C<Rigidbody>(goon).constraints = RigidbodyConstraints.FreezeRotation;
+		C<Rigidbody>(goon).drag = 5;
 		Goon g = C<Goon>(goon);
 		g.leftHand = Child(goon, "LeftHand").transform;
 		g.rightHand = Child(goon, "RightHand").transform;
-		g.leftHandCollider = Melee(goon, "LeftHandCollider");
-		g.rightHandCollider = Melee(goon, "RightHandCollider");
-		g.leftFootCollider = Melee(goon, "LeftFootCollider");
-		g.rightFootCollider = Melee(goon, "RightFootCollider");
+		g.leftHand.localPosition = new Vector3(-0.4f, 1.2f, 0);
+		g.rightHand.localPosition = new Vector3(0.4f, 1.2f, 0);
+		g.leftHandCollider = Melee(goon, "LeftHandCollider", 0.5f);
+		g.rightHandCollider = Melee(goon, "RightHandCollider", 0.5f);
+		g.leftFootCollider = Melee(goon, "LeftFootCollider", 0.5f);
+		g.rightFootCollider = Melee(goon, "RightFootCollider", 0.5f);
 		foreach (MeleeCollider m in new[] { g.leftHandCollider, g.rightHandCollider, g.leftFootCollider, g.rightFootCollider }) m.target = MeleeCollider.Target.Player;
 		g.shurikenGfx = Child(g.rightHand.gameObject, "Shuriken_Gfx", typeof(MeshRenderer));
 		g.prefab_Shuriken = Shuriken();
@@ -524,7 +533,7 @@ public static class Scenes {
 		Obj("DialogManager", null, typeof(DialogManager));
 		Obj("Scoring", null, typeof(Scoring));
 
-		GameObject spawn = At(Obj("SpawnPoint", null), 0, traffic ? 1.6f : 0.1f, 0);
+		GameObject spawn = At(Obj("SpawnPoint", null), 0, traffic ? 2.6f : 1.1f, 0);
 		if (traffic) {
 			Traffic();
 		} else {
@@ -552,14 +561,15 @@ public static class Scenes {
 		for (int lane = 0; lane < 2; lane++) {
 			GameObject l = At(Obj("TrafficLane" + lane, "TrafficLane", typeof(TrafficLane)), 0, 0, lane * -4);
 			for (int i = lane; i < 4; i += 2) {
-				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), typeof(WalkableVehicle)), i * 8, 0, lane * -4);
+				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), typeof(WalkableVehicle)), i * 8 + 4, 0, lane * -4);
 				v.layer = 8;
+				// The pivot at the front: the body reaches back past the end position (-5.5) where the lanes line the player up.
 				BoxCollider[] boxes = v.GetComponentsInChildren<BoxCollider>();
-				boxes[0].center = new Vector3(0, 0.75f, 0);
-				boxes[0].size = new Vector3(6, 1.5f, 2);
+				boxes[0].center = new Vector3(-3, 0.75f, 0);
+				boxes[0].size = new Vector3(6.5f, 1.5f, 2);
 				boxes[1].isTrigger = true;
-				boxes[1].center = new Vector3(0, 2, 0);
-				boxes[1].size = new Vector3(6, 1.5f, 2);
+				boxes[1].center = new Vector3(-3, 2, 0);
+				boxes[1].size = new Vector3(6.5f, 1.5f, 2);
 				tc.vehicleSequence.Add(C<WalkableVehicle>(v));
 			}
 		}

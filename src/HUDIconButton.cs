@@ -93,7 +93,7 @@ public abstract class HUDIconButton : MonoBehaviour
 		this.element2D = element2D;
 		hudIcon.UpdatePosition();
 		manager.UnsubscribeButton(previousElement2D);
-		manager.SubscribeButton(element2D);
+		manager.SubscribeButton(element2D, mouseOver, clickSound);
 		
 	}
 	protected virtual void WhileMouseOver() { }	

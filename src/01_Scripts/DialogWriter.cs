@@ -161,6 +161,7 @@ public class DialogWriter : MonoBehaviour {
 		this.button		= button;
 		this.portrait 	= portrait;
 		this.altPortrait = altPortrait;
+		mode = isGameDialog ? GrampsMode.hints : GrampsMode.quit;
 	}
 
 	private IEnumerator _Dialog() {	

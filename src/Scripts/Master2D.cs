@@ -112,6 +112,7 @@ public static class Master2D
 			elements.Clear();
 			foreach (Element2D c in UnityEngine.Object.FindObjectsOfType(typeof(Element2D)))
 			{
+				Fit(c);
 				if (!elements.ContainsKey(c.identifier))
 				{
 					elements[c.identifier] = c;

@@ -356,7 +356,7 @@ public class Goon : Enemy
 			return Vector3.Lerp(FlattenY(transA.position), FlattenY(transB.position), wanderIndex);
 		}
 		set{
-			wanderIndex = (transB.position.x - transA.position.x) / (value.x - transA.position.x);
+			wanderIndex = (value.x - transA.position.x) / (transB.position.x - transA.position.x);
 		}
 	}
 	

@@ -105,6 +105,7 @@ public class PauseScreen : GUIScreen {
         if (!toggleAllowed) {
             return;
         }
+        dialog.SetDialog("gramp_dialog", "pause_text", "pause_quit", portrait, null, false);
         dialog.Toggle();
         if (!dialog.activated) {
             controls.Hide();

@@ -58,7 +58,7 @@ namespace UnityEngine {
 				for (int k = i + 1; k < boxes.Count; k++) {
 					Box b = boxes[k]; Rigidbody rb = b.c.body;
 					if (a.c.gameObject == b.c.gameObject || ra != null && ra == rb) continue;
-					if (a.c.isTrigger || b.c.isTrigger) { if (Touch(a, b, 0)) trig.Add(new KeyValuePair<Collider, Collider>(a.c, b.c)); }
+					if (a.c.isTrigger || b.c.isTrigger) { if ((ra != null || rb != null || a.c is CharacterController || b.c is CharacterController) && Touch(a, b, 0)) trig.Add(new KeyValuePair<Collider, Collider>(a.c, b.c)); }
 					else if ((ra != null && !ra.isKinematic || rb != null && !rb.isKinematic) && Touch(a, b, 1e-3f)) cont.Add(new KeyValuePair<Collider, Collider>(a.c, b.c));
 				}
 			}

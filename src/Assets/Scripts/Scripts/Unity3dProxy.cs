@@ -11,12 +11,12 @@ public class Unity3dProxy : MonoBehaviour
     private void onSubmitHighScore(string scoreData)
     {
         highscores = GameObject.FindGameObjectWithTag("Highscores").GetComponent<Highscores>();
-        highscores.OnHighscoreSubmitted("Retrieved: " + scoreData);
+        highscores.OnHighscoreSubmitted(scoreData);
     }
 
     private void onLoadHighScores(string scoreData)
     {
         highscores = GameObject.FindGameObjectWithTag("Highscores").GetComponent<Highscores>();
-        highscores.OnHighscoresRetrieved("Retrieved: " + scoreData);
+        highscores.OnHighscoresRetrieved(scoreData);
     }
 }

@@ -128,6 +128,7 @@ public class LoadingScreen : GUIScreen
 			yield return null;
 		}
 		
+		loadingProgress = 1f;
 		if (progressMaterial.HasProperty("_AlphaCut"))
 			progressMaterial.SetFloat("_AlphaCut", 1f);
 	}

@@ -151,7 +151,7 @@ public class Player : MonoBehaviour {
 		c.control.position = spawnPoint;
 		c.groundControl.SetConstrainAxis(ConstrainAxis.none);
 		c.camDirector.zoomControl.SetZoom(0, 0.5f);
-		c.weaponControl.SwitchWeapon(0);
+		c.weaponControl.SwitchWeapon(0, true);
 		
 		GameInfo.playerHealth = GameInfo.playerMaxHealth;
 		

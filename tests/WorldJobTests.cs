@@ -1,0 +1,228 @@
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// E6-E8: pickups, hazards and checkpoints, moving platforms, in the example's level with the objects a scene would hold.
+public class WorldJobTests : IDisposable {
+	public void Dispose() {
+		typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null);
+	}
+
+	// The example's level with its player: the controls overlay closed, the 2 s of spawn invulnerability over.
+	static Char Level() {
+		Engine.Reset();
+		Scenes.Register();
+		Application.LoadLevel("_Init");
+		Engine.Frame();
+		Application.LoadLevel("Level_1");
+		Engine.Frames(60);
+		return Ready();
+	}
+
+	static Char Ready() {
+		GameObject.FindWithTag("Pause").GetComponent<PauseScreen>().HideControls();
+		Engine.Frames(130);
+		return GameObject.FindWithTag("Char").GetComponent<Char>();
+	}
+
+	// A pickup or hazard as a level holds it: a trigger box with a visible mesh, at (x, y).
+	static T Item<T>(float x, float y = 1) where T : Component {
+		GameObject g = new GameObject(typeof(T).Name, typeof(BoxCollider), typeof(MeshRenderer));
+		g.GetComponent<BoxCollider>().isTrigger = true;
+		g.transform.position = new Vector3(x, y, 0);
+		return g.AddComponent<T>();
+	}
+
+	static void Walk(float axis, int frames) {
+		Engine.Axis("Horizontal", axis);
+		Engine.Frames(frames);
+		Engine.Axis("Horizontal", 0);
+	}
+
+	static bool PlayingAt(string clip, Vector3 at) {
+		return ManagedAudio.GetClip(clip).sources.Any(s => s != null && s.isPlaying && s.transform.position == at);
+	}
+
+	// E6
+
+	[Fact]
+	public void E6_WalkingIntoPickups_AppliesEachOnceWithItsSoundAndEffect_AndEachGoes() {
+		Char c = Level();
+		HealthPickup health = Item<HealthPickup>(-3);
+		health.pickupSoundName = "beep";
+		health.effect = Engine.Prefab(new GameObject("Sparkle"));
+		ScorePickup score = Item<ScorePickup>(-5);
+		score.points = 100;
+		WeaponPickup weapon = Item<WeaponPickup>(-7);
+		weapon.weapon = Weapons.Shurikens;
+		weapon.ammo = 5;
+		AmmoPickup ammo = Item<AmmoPickup>(-9);
+		SpecialMovePickup special = Item<SpecialMovePickup>(-11);
+		special.mikeWeapon = Weapons.GroundPunch;
+		Vector3 at = health.transform.position;
+		GameInfo.playerHealth = 50;
+		uint points = Scoring.instance.score;
+
+		Walk(-1, 40);
+		Assert.Equal(60, GameInfo.playerHealth);
+		Assert.True(PlayingAt("beep", at));
+		Assert.Equal(at, GameObject.Find("Sparkle(Clone)").transform.position);
+		Walk(-1, 120);
+		Walk(1, 140);
+		Assert.Equal(60, GameInfo.playerHealth);
+		Assert.Equal(points + 100, Scoring.instance.score);
+		Assert.Equal(10, GameInfo.weaponStates[Weapons.Shurikens].ammo);
+		Assert.NotEqual(-1, c.weaponControl.FindIndexOfType(Weapons.GroundPunch));
+		Assert.True(health == null && score == null && weapon == null && ammo == null && special == null);
+	}
+
+	[Fact]
+	public void E6_APickupSpinsAndBobsWhileVisible_AndStopsWhenNot() {
+		Level();
+		RotatingPickup p = Item<ScorePickup>(20);
+		Engine.Frames(30);
+		Quaternion turn = p.transform.rotation;
+		Vector3 pos = p.transform.position;
+		Engine.Frames(10);
+		Assert.NotEqual(turn, p.transform.rotation);
+		Assert.NotEqual(pos.y, p.transform.position.y);
+		Assert.InRange(p.transform.position.y, 0.8f, 1.2f);
+		p.renderer.enabled = false;
+		Engine.Frame();
+		turn = p.transform.rotation;
+		pos = p.transform.position;
+		Engine.Frames(10);
+		Assert.Equal(turn, p.transform.rotation);
+		Assert.Equal(pos, p.transform.position);
+	}
+
+	class Loading : Initializer {
+		public bool done;
+		public override bool finished { get { return done; } }
+		public override IEnumerator Initialize() { yield break; }
+	}
+
+	[Fact]
+	public void E6_APickupTouchedBeforeTheLevelIsReady_WaitsForIt_ThenAppliesAndGoes() {
+		Level();
+		Loading loading = new GameObject("Loading").AddComponent<Loading>();
+		GameInfo.playerHealth = 50;
+		HealthPickup p = Item<HealthPickup>(0);
+		Engine.Frames(30);
+		Assert.Equal(50, GameInfo.playerHealth);
+		Assert.True(p != null);
+		loading.done = true;
+		Engine.Frames(5);
+		Assert.Equal(60, GameInfo.playerHealth);
+		Assert.True(p == null);
+	}
+
+	[Fact]
+	public void E6_TheSpecialMovePickupGivesTheChosenCharactersMove() {
+		Engine.Reset();
+		Scenes.Register();
+		Application.LoadLevel("_SelectionScreen");
+		Engine.Frames(60);
+		foreach (string e in new[] { "LEVEL_1_THUMB", "CHARACTER_3", "SELECTION_START" }) {
+			Rect r = Master2D.Rectangle(e);
+			float x = r.x + r.width / 2, y = Screen.height - (r.y + r.height / 2);
+			Engine.Mouse(x, y, true);
+			Engine.Frame();
+			Engine.Mouse(x, y, false);
+			Engine.Frames(5);
+		}
+		Engine.Frames(90);
+		Char c = Ready();
+		SpecialMovePickup p = Item<SpecialMovePickup>(0);
+		p.mikeWeapon = Weapons.GroundPunch;
+		p.owenWeapon = Weapons.BackFlip;
+		p.amandaWeapon = Weapons.CorkScrew;
+		Engine.Frames(5);
+		Assert.Equal("Amanda(Clone)", c.name);
+		Assert.Equal(Weapons.CorkScrew, c.weaponControl.activeWeapon.name);
+		Assert.Equal(-1, c.weaponControl.FindIndexOfType(Weapons.GroundPunch));
+	}
+
+	// E7
+
+	[Fact]
+	public void E7_HurtItemDamagesAndPushes_DeathBoxKills_ThePlayerRespawnsAtTheLastSavePoint() {
+		Char c = Level();
+		SavePoint save = Item<SavePoint>(-3);
+		save.oneTime = false;
+		HurtItem hurt = Item<HurtItem>(-8, 0.5f);
+		hurt.soundEffectLoop = "slide";
+		hurt.hitSoundName = "shock_hit";
+		hurt.oneTime = false;
+		DeathBox pit = Item<DeathBox>(-16, 0.5f);
+		pit.oneTime = false;
+		Engine.Frames(30);
+		Assert.True(PlayingAt("slide", hurt.transform.position));
+		Assert.Equal(100, GameInfo.playerHealth);
+		Assert.True(c.player.alive);
+
+		Engine.Axis("Horizontal", -1);
+		Engine.Frames(70);
+		Assert.Equal(90, GameInfo.playerHealth);
+		Assert.True(PlayingAt("shock_hit", hurt.transform.position));
+		Assert.InRange(Mathf.Abs(c.groundControl.velocity.x), 10, 25);
+		Engine.Frames(90);
+		Engine.Axis("Horizontal", 0);
+		Assert.True(c.player.dying || !c.player.alive);
+		Engine.Frames(300);
+		Assert.Equal(4, GameInfo.playerLives);
+		Assert.Equal(Game.State.Playing, Game.state);
+		Assert.Equal(-3, c.control.position.x, 1);
+	}
+
+	[Fact]
+	public void E7_HurtItemsLoopStopsWhenItGoesOutOfSight() {
+		Level();
+		HurtItem hurt = Item<HurtItem>(20, 0.5f);
+		hurt.soundEffectLoop = "slide";
+		Engine.Frames(2);
+		Assert.True(ManagedAudio.GetClip("slide").isRunning);
+		hurt.renderer.enabled = false;
+		Engine.Frames(2);
+		Assert.False(ManagedAudio.GetClip("slide").isRunning);
+	}
+
+	[Fact]
+	public void E7_AiDeathBoxRemovesAGoonThatFallsIn_AndLeavesThePlayerBe() {
+		Char c = Level();
+		Goon goon = (Goon)UnityEngine.Object.FindObjectOfType(typeof(Goon));
+		Item<AiDeathBox>(30, 0.5f).transform.localScale = new Vector3(4, 1, 4);
+		Item<AiDeathBox>(0, 1);
+		goon.transform.position = new Vector3(30, 1.5f, 0);
+		Engine.Frames(60);
+		Assert.True(goon == null);
+		Assert.NotNull(GameObject.Find("Dead goon"));
+		Assert.True(c.player.alive);
+		Assert.Equal(100, GameInfo.playerHealth);
+	}
+
+	// E8
+
+	[Fact]
+	public void E8_AMovingPlatformCarriesAGoon_AndLetsItGoWhenItStepsOff() {
+		Level();
+		Goon goon = (Goon)UnityEngine.Object.FindObjectOfType(typeof(Goon));
+		MovingPlatformParenting platform = Item<MovingPlatformParenting>(30, 0.5f);
+		platform.GetComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+		goon.transform.position = new Vector3(30, 0.1f, 0);
+		for (int i = 0; i < 30; i++) {
+			platform.transform.position += new Vector3(0.1f, 0, 0);
+			Engine.Frame();
+		}
+		Assert.Same(platform.transform, goon.transform.parent);
+		Assert.InRange(goon.transform.position.x, 32.8f, 33.2f);
+		goon.transform.position = new Vector3(40, 0.1f, 0);
+		Engine.Frame();
+		Assert.Null(goon.transform.parent);
+		platform.transform.position += new Vector3(1, 0, 0);
+		Engine.Frame();
+		Assert.InRange(goon.transform.position.x, 39.8f, 40.2f);
+	}
+}
