@@ -312,7 +312,7 @@ public static class Scenes {
 			typeof(CharacterAnimationSets), typeof(CharAnim), typeof(CharJump), typeof(CharIdle), typeof(CharSwingAnim), typeof(RotateCharacter),
 			typeof(CharacterHitFlash), typeof(InitGrapple));
 		Char c = C<Char>(p);
-		GameObject ground = Child(p, "GroundControl", typeof(CharacterController), typeof(CharGroundControl));
+		GameObject ground = Child(p, "GroundControl", typeof(CharacterController), typeof(CharGroundControl), typeof(KeepDistance));
 		ground.tag = "Character";
 		C<CharacterController>(ground).center = Vector3.zero;
 		C<CharacterController>(ground).radius = 0.35f;
@@ -329,6 +329,7 @@ public static class Scenes {
 		GameObject grapple = Child(p, "Grapple", typeof(Rigidbody), typeof(SphereCollider), typeof(SpringJoint), typeof(GrappleControl));
 		C<Rigidbody>(grapple).isKinematic = true;
 		C<SphereCollider>(grapple).isTrigger = true;
+		C<SphereCollider>(grapple).radius = 0.1f;
 		C<GrappleControl>(grapple).character = c;
 		Child(grapple, "Hook_GFX", typeof(MeshRenderer));
 		Rope rope = C<Rope>(Child(p, "Rope", typeof(Rope)));
@@ -346,7 +347,7 @@ public static class Scenes {
 		GameObject chucks = Child(right.gameObject, "Nunchucks", typeof(MeshRenderer));
 		Child(right.gameObject, "NunchuckGfx", typeof(MeshRenderer));
 		Melee(chucks, "NunchucksColl");
-		foreach (string m in new[] { "LeftHandCollider", "RightHandCollider", "LeftFootCollider", "RightFootCollider", "GroundPunchCollider", "BackFlipCollider", "CorkScrewCollider" })
+		foreach (string m in new[] { "LeftHandCollider", "RightHandCollider", "LeftFootCollider", "RightFootCollider", new[] { "GroundPunchCollider", "BackFlipCollider", "CorkScrewCollider" }[id - 1] })
 			Melee(gfx, m);
 
 		Projectiles proj = C<Projectiles>(Child(p, "Projectiles", typeof(Projectiles)));
@@ -419,6 +420,7 @@ public static class Scenes {
 		g.rightFootCollider = Melee(goon, "RightFootCollider", 0.5f);
 		foreach (MeleeCollider m in new[] { g.leftHandCollider, g.rightHandCollider, g.leftFootCollider, g.rightFootCollider }) m.target = MeleeCollider.Target.Player;
 		g.shurikenGfx = Child(g.rightHand.gameObject, "Shuriken_Gfx", typeof(MeshRenderer));
+		At(Child(goon, "HealthBar", typeof(MeshRenderer)), 0, 2.4f, 0);
 		g.prefab_Shuriken = Shuriken();
 		g.deathShader = Shader.Find("Transparent/Diffuse");
 		Clips(C<Animation>(goon), Anim("idle", 1, true), Anim("walk", 1, true), Anim("run", 0.7f, true), Anim("block", 0.3f, false),
@@ -561,15 +563,22 @@ public static class Scenes {
 		for (int lane = 0; lane < 2; lane++) {
 			GameObject l = At(Obj("TrafficLane" + lane, "TrafficLane", typeof(TrafficLane)), 0, 0, lane * -4);
 			for (int i = lane; i < 4; i += 2) {
-				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), typeof(WalkableVehicle)), i * 8 + 4, 0, lane * -4);
+				GameObject v = At(Child(l, "Vehicle" + i, typeof(BoxCollider), typeof(BoxCollider), i == 1 ? typeof(WaveVehicle) : typeof(WalkableVehicle)), i * 8 + 4, 0, lane * -4);
 				v.layer = 8;
 				// The pivot at the front: the body reaches back past the end position (-5.5) where the lanes line the player up.
 				BoxCollider[] boxes = v.GetComponentsInChildren<BoxCollider>();
-				boxes[0].center = new Vector3(-3, 0.75f, 0);
-				boxes[0].size = new Vector3(6.5f, 1.5f, 2);
+				boxes[0].center = new Vector3(-4, 0.75f, 0);
+				boxes[0].size = new Vector3(10, 1.5f, 2);
 				boxes[1].isTrigger = true;
-				boxes[1].center = new Vector3(-3, 2, 0);
-				boxes[1].size = new Vector3(6.5f, 1.5f, 2);
+				boxes[1].center = new Vector3(-4, 2, 0);
+				boxes[1].size = new Vector3(10, 1.5f, 2);
+				C<WalkableVehicle>(v).movementAxis = C<TrafficLane>(l).movementAxis = Bobber.BobAxis.RIGHT;
+				if (i == 1) {
+					// The wave vehicle: a goon to beat on its roof before the next jump.
+					Wave wave = C<Wave>(Child(v, "Wave", typeof(Wave)));
+					wave.meleeGoon = wave.shurikenGoon = wave.boss = Goon();
+					wave.groups = new[] { new Group { meleeGoons = 1, shurikenGoons = 0, pointA = At(Child(wave.gameObject, "A"), 6, 1.6f, -4).transform, pointB = At(Child(wave.gameObject, "B"), 8, 1.6f, -4).transform } };
+				}
 				tc.vehicleSequence.Add(C<WalkableVehicle>(v));
 			}
 		}

@@ -6,12 +6,17 @@ using Xunit;
 
 // M1-M4, M15: the start, the intro, level and character selection, menu focus and clicks, layout and text, run in the example's scenes.
 public class MenuJobTests : IDisposable {
-	// A new session after each test: no level or character chosen (a chosen one outlives the reset world's prefabs), audio on.
+	// A new session after each test: no level or character chosen (a chosen one outlives the reset world's prefabs), audio on,
+	// the music channel back from the level's fade, save data read again from the emptied PlayerPrefs.
 	public void Dispose() {
 		GameSettings.SetAudio(GameSettings.AudioMode.on);
+		Channels.FadeVolumeForChannel("music", 1f, 0f);
 		typeof(LevelSelection).GetProperty("selectedLevel").SetValue(null, null);
 		typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null);
+		NewSaveSession();
 	}
+
+	static void NewSaveSession() { typeof(EncryptedPrefs).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); }
 
 	static void Start(string scene) {
 		Engine.Reset();
@@ -70,7 +75,7 @@ public class MenuJobTests : IDisposable {
 		Engine.Frames(60);
 		Click("LEVEL_1_THUMB");
 		Click("CHARACTER_2");
-		Assert.Equal("owen_large", Drawn("owen_large").texture);
+		Assert.Contains(Engine.drawn, d => d.texture == "owen_large");
 		Click("SELECTION_START", 90);
 		Assert.Equal("Level_1", Application.loadedLevelName);
 		Assert.Equal("Owen(Clone)", GameObject.FindWithTag("Char").name);
@@ -79,7 +84,7 @@ public class MenuJobTests : IDisposable {
 	// The selection screen with its levels swapped for these before it starts, each with its thumbnail element; a new session's save data.
 	static LevelSelection Levels(params LevelInfo[] levels) {
 		Start("_SelectionScreen");
-		typeof(EncryptedPrefs).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		NewSaveSession();
 		foreach (LevelInfo l in levels) {
 			l.preview = l.thumbnailNormal = l.thumbnailActive = Scenes.Tex("level_" + l.id);
 			foreach (string s in new[] { "_THUMB", "_LOCK" }) {
@@ -120,7 +125,7 @@ public class MenuJobTests : IDisposable {
 		Assert.Equal(Master2D.Rectangle("CHARACTER_1_LOCK"), Drawn("lock").rect);
 		Click("CHARACTER_1");
 		Assert.Equal(3, CharacterSelection.selectedCharacter.id);
-		Assert.Equal("amanda_large", Drawn("amanda_large").texture);
+		Assert.Contains(Engine.drawn, d => d.texture == "amanda_large");
 	}
 
 	[Fact]

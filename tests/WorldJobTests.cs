@@ -41,8 +41,16 @@ public class WorldJobTests : IDisposable {
 		Engine.Axis("Horizontal", 0);
 	}
 
+	// The clip plays where the object stood (a pickup bobs, so only near its place).
 	static bool PlayingAt(string clip, Vector3 at) {
-		return ManagedAudio.GetClip(clip).sources.Any(s => s != null && s.isPlaying && s.transform.position == at);
+		return ManagedAudio.GetClip(clip).sources.Any(s => s != null && s.isPlaying && Vector3.Distance(s.transform.position, at) < 0.5f);
+	}
+
+	// Holds a direction until the condition holds (at most 10 s of frames).
+	static void WalkUntil(float axis, Func<bool> done) {
+		Engine.Axis("Horizontal", axis);
+		for (int i = 0; i < 600 && !done(); i++) Engine.Frame();
+		Engine.Axis("Horizontal", 0);
 	}
 
 	// E6
@@ -68,7 +76,7 @@ public class WorldJobTests : IDisposable {
 		Walk(-1, 40);
 		Assert.Equal(60, GameInfo.playerHealth);
 		Assert.True(PlayingAt("beep", at));
-		Assert.Equal(at, GameObject.Find("Sparkle(Clone)").transform.position);
+		Assert.InRange(Vector3.Distance(at, GameObject.Find("Sparkle(Clone)").transform.position), 0, 0.5f);
 		Walk(-1, 120);
 		Walk(1, 140);
 		Assert.Equal(60, GameInfo.playerHealth);
@@ -147,6 +155,7 @@ public class WorldJobTests : IDisposable {
 
 	// E7
 
+	// The hurt item and the pit rest on the floor: only the player walking in sets them off.
 	[Fact]
 	public void E7_HurtItemDamagesAndPushes_DeathBoxKills_ThePlayerRespawnsAtTheLastSavePoint() {
 		Char c = Level();
@@ -163,14 +172,15 @@ public class WorldJobTests : IDisposable {
 		Assert.Equal(100, GameInfo.playerHealth);
 		Assert.True(c.player.alive);
 
-		Engine.Axis("Horizontal", -1);
-		Engine.Frames(70);
+		WalkUntil(-1, () => GameInfo.playerHealth < 100);
 		Assert.Equal(90, GameInfo.playerHealth);
 		Assert.True(PlayingAt("shock_hit", hurt.transform.position));
-		Assert.InRange(Mathf.Abs(c.groundControl.velocity.x), 10, 25);
-		Engine.Frames(90);
-		Engine.Axis("Horizontal", 0);
-		Assert.True(c.player.dying || !c.player.alive);
+		Engine.Frame();
+		Assert.InRange(Mathf.Abs(c.groundControl.velocity.x), 15, 30);
+		WalkUntil(-1, () => c.player.dying);
+		Assert.True(c.control.position.x < -14);
+		Engine.Frames(60);
+		Assert.Equal(Game.State.Dead, Game.state);
 		Engine.Frames(300);
 		Assert.Equal(4, GameInfo.playerLives);
 		Assert.Equal(Game.State.Playing, Game.state);

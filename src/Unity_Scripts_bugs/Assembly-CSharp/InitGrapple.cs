@@ -78,6 +78,7 @@ public class InitGrapple : MonoBehaviour
         yield return StartCoroutine(this.c.grappleControl.DeActivate());
 		this.c.hookGfx.renderer.enabled = true;
 		this.c.grappleControl.active = false;
+        this.launchFailed = false;
         this.swingState = State.None;
         
     }

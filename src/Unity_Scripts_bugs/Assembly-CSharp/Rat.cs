@@ -81,7 +81,7 @@ public class Rat : Enemy
 		StartCoroutine("CheckForPlayer");
 		StartCoroutine("CheckDead");
 		
-		trans.position = startPosition + walkOffset;
+		trans.position = startPosition;
 		trans.forward = Utils.FlattenZ(endPosition - startPosition).normalized;
 		speed = Random.Range(minSpeed, maxSpeed);
 		

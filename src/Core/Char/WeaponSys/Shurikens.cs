@@ -74,7 +74,7 @@ public class Shurikens : Weapon, WeaponWithAmmo {
   }
 
   IEnumerator Throw() {
-    while (fireing) {
+    while (fireing && ammo > 0) {
       _active = true;
       c.anim.CrossFade(anim);
       while (c.anim[anim].normalizedTime < 1)

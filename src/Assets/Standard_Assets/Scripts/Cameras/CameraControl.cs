@@ -16,6 +16,7 @@ public class CameraControl : MonoBehaviour {
 	public float heightLookOffset = 0f;
 	public float distToChar = 5f;
 	public float heightOffset = 0.4f;
+	public ObjectFading fading;
 
 	//Sorted by layer number, higher layers blend over lower ones
 	List<CameraLayer> layers = new List<CameraLayer>();
@@ -90,5 +91,10 @@ public class CameraControl : MonoBehaviour {
 		t.position = pos + offset;
 		t.rotation = Quaternion.LookRotation( fwd, up );
 		affectedCamera.fieldOfView = fov;
+
+		PlayCam play = mainScript as PlayCam;
+		if ( fading && play ) {
+			fading.DoOcclusion( t.position, play.character.control.position );
+		}
 	}
 }
