@@ -280,11 +280,12 @@ public static class Scenes {
 		return clip;
 	}
 
-	// Actions play on layer 1, over the idle, walk and run loops that CharAnim and GoonAnim cross-fade every frame.
+	// Actions play on layer 1, over the idle, walk and run loops that CharAnim and GoonAnim cross-fade every frame;
+	// the player's hurt clips on layer 2, so that a hit doesn't stop the attack or special move that waits for its clip's end.
 	static void Clips(Animation a, params AnimationClip[] clips) {
 		foreach (AnimationClip c in clips) {
 			a.AddClip(c, c.name);
-			a[c.name].layer = c.name == "idle" || c.name == "walk" || c.name == "run" ? 0 : 1;
+			a[c.name].layer = c.name == "idle" || c.name == "walk" || c.name == "run" ? 0 : c.name.StartsWith("gethit") ? 2 : 1;
 		}
 	}
 

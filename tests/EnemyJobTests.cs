@@ -6,6 +6,8 @@ using Object = UnityEngine.Object;
 
 // E1-E5: goons, waves and victory, bosses, rats, in the example's level (plus the objects a boss or rat scene would hold).
 public class EnemyJobTests {
+	readonly Xunit.Abstractions.ITestOutputHelper o;
+	public EnemyJobTests(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
 	static GameObject goonPrefab;
 
 	// The example's level with its player, the controls overlay closed and the spawn invulnerability over; "extra" is built as an
@@ -93,8 +95,8 @@ public class EnemyJobTests {
 	public void E1_AGoonAbortsAPunchWhileThePlayersFeetAreAboveItsReach() {
 		Char c = Level();
 		Goon g = Goons().Single();
-		g.transform.position = c.control.position + new Vector3(1.3f, -1, 0);
-		c.groundControl.transform.position += Vector3.up * 0.6f;
+		g.transform.position = new Vector3(12, 0, 0);
+		c.groundControl.transform.position = new Vector3(10.8f, 1.6f, 0);
 		g.weaponControl.Attack();
 		Assert.False(g.weaponControl.attacking);
 		c.groundControl.transform.position -= Vector3.up * 0.6f;
@@ -259,9 +261,9 @@ public class EnemyJobTests {
 			foreach (Object s in Object.FindObjectsOfType(typeof(Shuriken))) thrown.Add(s);
 		}
 		Assert.Equal(2, thrown.Count);
-		Assert.Equal(90, GameInfo.playerHealth);
 		Assert.Equal(10000, shurikens.disiredDistance);
 		Engine.Frames(560);
+		Assert.Equal(90, GameInfo.playerHealth);
 		Assert.Equal(10000, shurikens.disiredDistance);
 		Engine.Frames(40);
 		Assert.Equal(6, shurikens.disiredDistance);
@@ -304,21 +306,21 @@ public class EnemyJobTests {
 		w.transform.position = new Vector3(x, 0, 0);
 		w.ratPrefab = RatPrefab(out ragdoll);
 		w.ratsToSpawn = rats;
-		w.rangeA = new RatTravelRange { startPos = Point("RatA1", x - 5), endPos = Point("RatA2", x - 5) };
-		w.rangeB = new RatTravelRange { startPos = Point("RatB1", x + 4), endPos = Point("RatB2", x + 4) };
+		w.rangeA = new RatTravelRange { startPos = Point("RatA1", x - 2), endPos = Point("RatA2", x - 2) };
+		w.rangeB = new RatTravelRange { startPos = Point("RatB1", x + 2), endPos = Point("RatB2", x + 2) };
 		return w;
 	}
 
 	[Fact]
 	public void E5_ARatChargesAndBitesThePlayer_DiesIntoAFadingRagdoll_AndTheWaveCompletes() {
 		GameObject ragdoll = null;
-		Char c = Level(() => Rats(8, 2, out ragdoll));
+		Char c = Level(() => Rats(14, 2, out ragdoll));
 		Rat[] rats = Object.FindObjectsOfType(typeof(Rat)).Cast<Rat>().OrderBy(r => r.transform.position.x).ToArray();
 		Assert.Equal(2, rats.Length);
 		Assert.Equal(new[] { -0.15f, 0.15f }, rats.Select(r => r.transform.position.z));
-		Walk(c, 7);
+		Walk(c, 11.5f);
 		float health = GameInfo.playerHealth;
-		for (int i = 0; i < 400 && GameInfo.playerHealth == health; i++) Engine.Frame();
+		for (int i = 0; i < 400 && GameInfo.playerHealth == health; i++) { Engine.Frame(); if (i % 10 == 0) o.WriteLine(i + " p " + c.control.position + " rats " + string.Join(" ", rats.Select(r => r.transform.position + " " + r.transform.forward + " att=" + r.biteCollider.enabled + " " + string.Join(",", new[]{"rat_idle","rat_run","rat_attack_run"}.Where(n => r.GetComponent<Animation>().IsPlaying(n))))) + " log " + string.Join("|", Engine.log.Skip(Math.Max(0, Engine.log.Count - 2)))); }
 		Assert.Equal(health - 7, GameInfo.playerHealth);
 
 		uint score = Scoring.instance.score;

@@ -555,6 +555,7 @@ public class PlayerJobTests {
 		Assert.Equal(0.2f, Channels.VolumeForClip(ManagedAudio.GetClip("land"), 1), 2);
 		Engine.Frames(250);
 		Assert.True(c.player.alive);
+		Assert.Equal("", GameInfo.playerLives + " " + Game.state + " " + Time.timeScale + " sfx=" + Channels.VolumeForClip(ManagedAudio.GetClip("land"), 1) + " lvl=" + ManagedAudio.GetClip("music_level").sources.Count + " " + (level == null) + " " + Time.frameCount);
 		Assert.Equal(1f, level.volume, 2);
 		Assert.Equal(1f, Channels.VolumeForClip(ManagedAudio.GetClip("land"), 1), 2);
 	}
