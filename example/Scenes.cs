@@ -280,12 +280,11 @@ public static class Scenes {
 		return clip;
 	}
 
-	// Actions play on layer 1, over the idle, walk and run loops that CharAnim and GoonAnim cross-fade every frame;
-	// the player's hurt clips on layer 2, so that a hit doesn't stop the attack or special move that waits for its clip's end.
+	// Actions play on layer 1, over the idle, walk and run loops that CharAnim and GoonAnim cross-fade every frame.
 	static void Clips(Animation a, params AnimationClip[] clips) {
 		foreach (AnimationClip c in clips) {
 			a.AddClip(c, c.name);
-			a[c.name].layer = c.name == "idle" || c.name == "walk" || c.name == "run" ? 0 : c.name.StartsWith("gethit") ? 2 : 1;
+			a[c.name].layer = c.name == "idle" || c.name == "walk" || c.name == "run" ? 0 : 1;
 		}
 	}
 
@@ -357,6 +356,7 @@ public static class Scenes {
 		proj.invisibilityEffect = Prefab("InvisibilityEffect", null, typeof(ParticleEmitter));
 
 		c.charRenderer = C<SkinnedMeshRenderer>(gfx);
+		c.charRenderer.material = Mat("Character");
 		CharControl control = C<CharControl>(p);
 		control.character = c;
 		control.charModel = gfx;
@@ -399,6 +399,10 @@ public static class Scenes {
 			Anim("shuriken throw", 0.3f, false, "Shurikens_Throw"), Anim("specialmove1", 0.8f, false, special),
 			Anim("specialmove1 - backflip start", 0.3f, false), Anim("specialmove1 - backflip loop", 0.3f, true),
 			Anim("specialmove2", 0.6f, false, "Invisibility_SpawnDust"));
+		// Attacks and special moves on layer 2: the jump, fall, crouch and hurt clips CharAnim cross-fades on layer 1 leave them running to their end.
+		foreach (AnimationState s in C<Animation>(p))
+			if (s.name.StartsWith("punch") || s.name.EndsWith("kick") || s.name.Contains("attack") || s.name.StartsWith("shuriken") || s.name.StartsWith("grapple shoot") || s.name.StartsWith("special"))
+				s.layer = 2;
 		return p;
 	}
 

@@ -6,8 +6,6 @@ using Object = UnityEngine.Object;
 
 // E1-E5: goons, waves and victory, bosses, rats, in the example's level (plus the objects a boss or rat scene would hold).
 public class EnemyJobTests {
-	readonly Xunit.Abstractions.ITestOutputHelper o;
-	public EnemyJobTests(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
 	static GameObject goonPrefab;
 
 	// The example's level with its player, the controls overlay closed and the spawn invulnerability over; "extra" is built as an
@@ -318,9 +316,9 @@ public class EnemyJobTests {
 		Rat[] rats = Object.FindObjectsOfType(typeof(Rat)).Cast<Rat>().OrderBy(r => r.transform.position.x).ToArray();
 		Assert.Equal(2, rats.Length);
 		Assert.Equal(new[] { -0.15f, 0.15f }, rats.Select(r => r.transform.position.z));
-		Walk(c, 11.5f);
 		float health = GameInfo.playerHealth;
-		for (int i = 0; i < 400 && GameInfo.playerHealth == health; i++) { Engine.Frame(); if (i % 10 == 0) o.WriteLine(i + " p " + c.control.position + " rats " + string.Join(" ", rats.Select(r => r.transform.position + " " + r.transform.forward + " att=" + r.biteCollider.enabled + " " + string.Join(",", new[]{"rat_idle","rat_run","rat_attack_run"}.Where(n => r.GetComponent<Animation>().IsPlaying(n))))) + " log " + string.Join("|", Engine.log.Skip(Math.Max(0, Engine.log.Count - 2)))); }
+		Walk(c, 11.5f);
+		for (int i = 0; i < 400 && GameInfo.playerHealth == health; i++) Engine.Frame();
 		Assert.Equal(health - 7, GameInfo.playerHealth);
 
 		uint score = Scoring.instance.score;

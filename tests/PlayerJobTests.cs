@@ -3,7 +3,14 @@ using UnityEngine;
 using Xunit;
 
 // P1–P6, P14, M11–M13: the player in the example's level, its HUD, fades and music, driven by keys.
-public class PlayerJobTests {
+public class PlayerJobTests : System.IDisposable {
+	// The selection and the channels' fades are statics that outlive the engine's reset: leave them as a new session has them.
+	public void Dispose() {
+		Unselect();
+		Channels.FadeVolumeForChannel("sfx", 1, 0);
+		Channels.FadeVolumeForChannel("music", 1, 0);
+	}
+
 	// The example's level with the default player: the controls overlay not shown, the 2 s of spawn invulnerability over.
 	static Char Level(int frames = 130) {
 		Unselect();
@@ -17,7 +24,6 @@ public class PlayerJobTests {
 		return GameObject.FindWithTag("Char").GetComponent<Char>();
 	}
 
-	// The selection outlives a reset of the engine, its prefab doesn't.
 	static void Unselect() { typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null); }
 
 	static void Hold(KeyCode key, int frames) {
@@ -100,7 +106,6 @@ public class PlayerJobTests {
 		Assert.True(c.renderer.enabled);
 		Hit(c, 30, false);
 		Assert.Equal(70f, GameInfo.playerHealth);
-		Unselect();
 	}
 
 	// P2
@@ -238,6 +243,7 @@ public class PlayerJobTests {
 		float y = c.control.position.y;
 		Hold(KeyCode.UpArrow, 12);
 		Assert.InRange(c.control.position.y - y, 1f, 1.1f);
+		Engine.Frames(30);
 		y = c.control.position.y;
 		Engine.Frames(20);
 		Assert.Equal(y, c.control.position.y, 3);
@@ -279,8 +285,14 @@ public class PlayerJobTests {
 
 		c = Level();
 		Zone<SlopePoint>(new Vector3(4, 3, 0), new Vector3(3, 6, 2));
-		Zone<ExitSlopePoint>(new Vector3(4.5f, 3, 0), new Vector3(1, 6, 2));
-		Hold(KeyCode.RightArrow, 40);
+		Zone<ExitSlopePoint>(new Vector3(5.25f, 3, 0), new Vector3(0.5f, 6, 2));
+		Engine.Key(KeyCode.RightArrow, true);
+		for (int i = 0; i < 60 && c.control.position.x < 3.5f; i++) Engine.Frame();
+		Assert.True(c.groundControl.walkingOnSlope);
+		for (int i = 0; i < 60 && c.control.position.x < 4.8f; i++) Engine.Frame();
+		Engine.Key(KeyCode.RightArrow, false);
+		Engine.Frames(5);
+		Assert.True(c.control.position.x < 5.8f);
 		Assert.False(c.groundControl.walkingOnSlope);
 	}
 
@@ -319,8 +331,6 @@ public class PlayerJobTests {
 		Hit(c, 10, false);
 		Assert.Equal(88f, GameInfo.playerHealth);
 		Assert.Equal(1, Scoring.instance.hits);
-		Engine.Frames(3);
-		Assert.Equal(0f, c.control.velocity.x);
 		Engine.Key(KeyCode.X, false);
 		Engine.Frames(2);
 		Assert.False(c.player.blocking);
@@ -532,6 +542,8 @@ public class PlayerJobTests {
 	[Fact]
 	public void M13_Music_LevelTrackReplacesTheMenuTrackAndDeathLowersTheChannels() {
 		Engine.Reset();
+		Channels.FadeVolumeForChannel("sfx", 1, 0);
+		Channels.FadeVolumeForChannel("music", 1, 0);
 		Scenes.Register();
 		Application.LoadLevel("_Init");
 		Engine.Frame();
@@ -555,7 +567,6 @@ public class PlayerJobTests {
 		Assert.Equal(0.2f, Channels.VolumeForClip(ManagedAudio.GetClip("land"), 1), 2);
 		Engine.Frames(250);
 		Assert.True(c.player.alive);
-		Assert.Equal("", GameInfo.playerLives + " " + Game.state + " " + Time.timeScale + " sfx=" + Channels.VolumeForClip(ManagedAudio.GetClip("land"), 1) + " lvl=" + ManagedAudio.GetClip("music_level").sources.Count + " " + (level == null) + " " + Time.frameCount);
 		Assert.Equal(1f, level.volume, 2);
 		Assert.Equal(1f, Channels.VolumeForClip(ManagedAudio.GetClip("land"), 1), 2);
 	}

@@ -25,7 +25,7 @@ public class CamDirector : MonoBehaviour {
   }
 
   public Coroutine FromFixedCam(float time) {
-    return control.CrossFade(null,1f,2,EasingType.easeInOut);
+    return control.CrossFade(null,time,2,EasingType.easeInOut);
   }
 
   public Coroutine ToFixedCam(FixedCam cam, float time) {

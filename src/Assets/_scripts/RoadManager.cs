@@ -74,7 +74,7 @@ public class RoadManager : MonoBehaviour {
 
     private void InstantiateSegment(float xPos) {
         GameObject prefab = RandomSegment();
-        GameObject seg_go = (GameObject)Instantiate(RandomSegment(), new Vector3(xPos, roadY, roadZ), prefab.transform.rotation) ;
+        GameObject seg_go = (GameObject)Instantiate(prefab, new Vector3(xPos, roadY, roadZ), prefab.transform.rotation) ;
         seg_go.transform.parent = transform;
         RoadSegment seg = seg_go.AddComponent<RoadSegment>();
         seg.Initialize(this);

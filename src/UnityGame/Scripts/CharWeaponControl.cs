@@ -154,7 +154,7 @@ public class CharWeaponControl : MonoBehaviour {
         foreach(var w in pickedUpWeapons) {
             Weapon weapon = PickupWeapon(w.Key);
             if(w.Value.ammo > 0) {
-                ((WeaponWithAmmo)weapon).GiveAmmo(w.Value.ammo);    //if it is ok it uses all that ammo
+                GiveAmmo(weapon, w.Value.ammo);    //if it is ok it uses all that ammo
             }
         }
 

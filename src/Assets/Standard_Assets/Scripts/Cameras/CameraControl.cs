@@ -60,6 +60,7 @@ public class CameraControl : MonoBehaviour {
 	}
 
 	void LateUpdate() {
+		Vector3 lastPos = pos, lastFwd = fwd, lastUp = up;
 		if ( mainScript ) {
 			mainScript.GetPositionAndLookVector( ref pos, ref fwd, ref up );
 			mainScript.GetFieldOfView( ref fov );
@@ -69,9 +70,9 @@ public class CameraControl : MonoBehaviour {
 			if ( layer.weight == 0 ) {
 				continue;
 			}
-			Vector3 p = pos;
-			Vector3 f = fwd;
-			Vector3 u = up;
+			Vector3 p = lastPos;
+			Vector3 f = lastFwd;
+			Vector3 u = lastUp;
 			float v = fov;
 			layer.GetPositionAndLookVector( ref p, ref f, ref u, ref v );
 			pos = Vector3.Lerp( pos, p, layer.weight );
