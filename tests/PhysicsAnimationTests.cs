@@ -75,22 +75,32 @@ public class PhysicsAnimationTests {
 		Assert.Equal(1f, a["spin"].weight);
 	}
 
-	// C5: only the colliders on the CameraOccluder layer between the camera and the player fade.
+	// C5: the follow camera fades only the colliders on the CameraOccluder layer between it and the player, back once clear.
 	[Fact]
 	public void C5_ObjectFading_FadesOnlyTheOccludersOnItsLayer() {
 		Engine.Reset();
+		Scenes.Register();
+		Application.LoadLevel("_Init");
+		Engine.Frame();
+		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = false;
+		Application.LoadLevel("Level_1");
+		Engine.Frames(130);
+		CameraControl control = GameObject.FindWithTag("CameraControl").GetComponent<CameraControl>();
+		ObjectFading fading = control.fading = control.affectedCamera.gameObject.AddComponent<ObjectFading>();
+		fading.transparentMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = "fade" };
+		Vector3 between = (control.affectedCamera.transform.position + GameObject.FindWithTag("Char").GetComponent<Char>().control.position) / 2;
 		Material brick = new Material(Shader.Find("Diffuse")) { name = "brick" };
-		GameObject wall = Box("Wall", null, new Vector3(0, 0, -5), Vector3.one, false), pillar = Box("Pillar", null, new Vector3(0, 0, -3), Vector3.one, false);
+		GameObject wall = Box("Wall", null, between, Vector3.one, false), pillar = Box("Pillar", null, between + new Vector3(0, 0, 1), Vector3.one, false);
 		wall.layer = LayerMask.NameToLayer("CameraOccluder");
 		wall.AddComponent<MeshRenderer>().sharedMaterial = brick;
 		pillar.AddComponent<MeshRenderer>().sharedMaterial = brick;
-		ObjectFading fading = new GameObject("Main Camera").AddComponent<ObjectFading>();
-		fading.transparentMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = "fade" };
-		fading.DoOcclusion(new Vector3(0, 0, -10), Vector3.zero);
 		Engine.Frames(15);
 		Material faded = wall.GetComponent<Renderer>().sharedMaterial;
 		Assert.Same(fading.transparentMaterial.shader, faded.shader);
 		Assert.Equal(0.2f, faded.color.a, 3);
 		Assert.Same(brick, pillar.GetComponent<Renderer>().sharedMaterial);
+		wall.transform.position += new Vector3(0, 20, 0);
+		Engine.Frames(15);
+		Assert.Same(brick, wall.GetComponent<Renderer>().sharedMaterial);
 	}
 }

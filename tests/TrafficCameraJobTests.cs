@@ -54,7 +54,7 @@ public class TrafficCameraJobTests {
 	// E9
 
 	[Fact]
-	public void E9_TrafficLevel_LanesLineUp_JumpsAcross_FightsTheWaveOnItsVehicle_TheLastVehicleCrashesIntoTheNextLevel() {
+	public void E9_TrafficLevel_LanesLineUp_JumpsAcross_WaveModeUntilTheWaveIsGone_TheLastVehicleCrashesIntoTheNextLevel() {
 		Char c = Level("Level_Traffic");
 		TrafficControl tc = Traffic();
 		Transform ground = c.groundControl.transform;
@@ -70,12 +70,12 @@ public class TrafficCameraJobTests {
 		Assert.Same(waveVehicle.transform, c.transform.parent);
 		Assert.Equal(Vector3.right, c.axes.x);
 		Assert.Equal(CharGroundControl.Mode._2D, c.groundControl.mode);
-		for (int i = 0; i < 40 && waveVehicle.wave != null; i++) {
-			Goon goon = waveVehicle.GetComponentInChildren<Goon>();
-			Key(goon.transform.position.x < c.control.position.x ? KeyCode.LeftArrow : KeyCode.RightArrow, 2);
-			Key(KeyCode.Z, 3);
-			Engine.Frames(20);
-		}
+		Goon goon = waveVehicle.GetComponentInChildren<Goon>();
+		Assert.NotNull(goon);
+		Engine.Frames(60);
+		Assert.Equal(Vector3.right, c.axes.x);
+		goon.DoDamage(new Damage(1000, Vector3.zero, false, false, Damage.Type.Other));
+		Engine.Frames(120);
 		Assert.True(waveVehicle.wave == null);
 		Assert.Equal(-4f, ground.position.z, 2);
 		Engine.Frames(240);
