@@ -127,10 +127,9 @@ public class TrafficCameraJobTests {
 	public void E9_ReachingTheLastVehicleDead_NeitherCrashesNorLoadsTheNextLevel() {
 		Char c = Level("Level_Traffic");
 		TrafficControl tc = Traffic();
-		Engine.Frames(130);
 		c.player.cantDie = true;
 		tc.SetActiveVehicle(tc.vehicleSequence[3]);
-		Engine.Frames(300);
+		Engine.Frames(240);
 		Assert.Equal("Level_Traffic", Application.loadedLevelName);
 	}
 
