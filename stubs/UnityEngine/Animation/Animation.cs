@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 namespace UnityEngine {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public class AnimationEvent {
 		public float time;
 		public string functionName, stringParameter;
@@ -12,7 +12,6 @@ namespace UnityEngine {
 		internal List<AnimationEvent> events = new List<AnimationEvent>();
 		public float length { get; private set; }
 		public WrapMode wrapMode;
-		public AnimationClip() { }
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 		public void AddEvent(AnimationEvent evt) { events.Add(evt); events.Sort((a, b) => a.time.CompareTo(b.time)); }
 	}

@@ -21,7 +21,6 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { if (obj) Engine.destroys.Add(new KeyValuePair<Object, double>(obj, Time.t + t)); }
-		public static void DestroyImmediate(Object obj) { Engine.Kill(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject g = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (g) g.transform.root.gameObject.keep = true;
@@ -41,6 +40,5 @@ namespace UnityEngine {
 		public static bool operator !=(TrackedReference a, TrackedReference b) { return !ReferenceEquals(a, b); }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public static implicit operator bool(TrackedReference r) { return !(r is null); }
 	}
 }

@@ -44,7 +44,6 @@ namespace UnityEngine {
 		public static bool GetKeyDown(KeyCode key) { return now.Contains(key) && !last.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !now.Contains(key) && last.Contains(key); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseNow; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseNow && !mouseLast; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseNow && mouseLast; }
 		public static bool anyKey { get { return now.Count > 0 || mouseNow; } }
 		public static bool anyKeyDown { get { return !now.IsSubsetOf(last) || (mouseNow && !mouseLast); } }
@@ -69,15 +68,9 @@ namespace UnityEngine {
 		}
 		static void Set(string key, object v) { Data()[key] = v; Save(); }
 		static T Get<T>(string key, T def) { object v; return Data().TryGetValue(key, out v) && v is T ? (T)v : def; }
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static bool HasKey(string key) { return Data().ContainsKey(key); }
-		public static void DeleteKey(string key) { Data().Remove(key); Save(); }
-		public static void DeleteAll() { Data().Clear(); Save(); }
 		public static void Save() {
 			Data();
 			if (file == null) return;

@@ -26,11 +26,6 @@ namespace UnityEngine {
 		public static void Label(Rect position, Texture image, GUIStyle style) { if (image != null) Record("Label", position, null, image, style); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, content.text, content.image, style); }
 		public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text, style != null ? style.normal.background : null, style); }
-		public static bool Button(Rect position, string text) { return Button(position, text, null); }
-		public static bool Button(Rect position, string text, GUIStyle style) {
-			var d = Record("Button", position, text, style != null ? style.normal.background : null, style);
-			return enabled && Input.GetMouseButtonDown(0) && d.rect.Contains(Mouse());
-		}
 		public static void DrawTexture(Rect position, Texture image) { if (image != null) Record("DrawTexture", position, null, image, null); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
 	}

@@ -3,12 +3,11 @@ using System;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum TextAnchor { UpperCenter = 1, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5 }
+	public enum ImagePosition { ImageOnly = 2 }
+	public enum ScaleMode { StretchToFill, ScaleToFit = 2 }
 
 	public class Font : Object {
-		public Font() { }
 		public Font(string name) { this.name = name; }
 	}
 
@@ -60,11 +59,6 @@ namespace UnityEngine {
 			if (string.IsNullOrEmpty(content.text) && content.image != null) return new Vector2(content.image.width + padding.horizontal, content.image.height + padding.vertical);
 			string[] lines = (content.text ?? "").Split('\n');
 			return new Vector2(lines.Max(l => l.Length) * Size * 0.6f + padding.horizontal, lines.Length * Size * 1.2f + padding.vertical);
-		}
-		public float CalcHeight(GUIContent content, float width) {
-			float w = CalcSize(content).x - padding.horizontal, inner = width - padding.horizontal;
-			int extra = wordWrap && inner > 0 ? (int)Math.Ceiling(w / inner) - 1 : 0;
-			return CalcSize(content).y + Math.Max(0, extra) * Size * 1.2f;
 		}
 	}
 }

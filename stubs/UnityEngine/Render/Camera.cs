@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
 	public sealed class Camera : Behaviour {
 		public static Camera main { get { return Engine.Live<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); } }
@@ -30,12 +30,6 @@ namespace UnityEngine {
 			}
 		}
 		float HalfHeight(float z) { return isOrthoGraphic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
-		public Vector3 WorldToScreenPoint(Vector3 position) {
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float hh = HalfHeight(l.z);
-			Rect p = pixelRect;
-			return new Vector3(p.x + (0.5f + l.x / (2 * hh * aspect)) * p.width, p.y + (0.5f + l.y / (2 * hh)) * p.height, l.z);
-		}
 		public Vector3 ScreenToWorldPoint(Vector3 position) {
 			Rect p = pixelRect;
 			float hh = HalfHeight(position.z);

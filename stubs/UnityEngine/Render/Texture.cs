@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine {
 	public enum TextureFormat { ARGB32 = 5 }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Clamp = 1 }
 
 	public class Texture : Object {
 		internal int w, h;
@@ -16,7 +16,6 @@ namespace UnityEngine {
 		Color[] pixels;
 		public Texture2D(int width, int height) { w = width; h = height; pixels = new Color[width * height]; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public Color GetPixel(int x, int y) { return pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }

@@ -7,6 +7,5 @@ namespace UnityEngine {
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }
 		public static int NameToLayer(string layerName) { int i = System.Array.IndexOf(names, layerName); return string.IsNullOrEmpty(layerName) ? -1 : i; }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 	}
 }
