@@ -13,8 +13,7 @@ public class AudioTests {
 	}
 
 	static ManagedAudio Start() {
-		Engine.Reset();
-		GameSettings.SetAudio(GameSettings.AudioMode.on);
+		Restart.Game();
 		ManagedAudio audio = new GameObject("audio").AddComponent<ManagedAudio>();
 		audio.clips = new List<ManagedClip> { Clip("theme", "music", 60), Clip("boss", "music", 60), Clip("swoosh", "sfx", 0.5f) };
 		return audio;

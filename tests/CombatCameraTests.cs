@@ -3,19 +3,6 @@ using Xunit;
 
 // Character, combat and camera classes (issue 6), run as the game joins them.
 public class CombatCameraTests {
-	// The example's level with its player (and the wave's goon): the controls overlay closed, the 2 s of spawn invulnerability over.
-	static Char Level() {
-		Engine.Reset();
-		Scenes.Register();
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		Application.LoadLevel("Level_1");
-		Engine.Frames(60);
-		GameObject.FindWithTag("Pause").GetComponent<PauseScreen>().HideControls();
-		Engine.Frames(130);
-		return GameObject.FindWithTag("Char").GetComponent<Char>();
-	}
-
 	static Goon GoonAt(Vector3 pos) {
 		Goon g = (Goon)Object.FindObjectOfType(typeof(Goon));
 		g.transform.position = new Vector3(pos.x, 0.1f, pos.z);
@@ -26,7 +13,7 @@ public class CombatCameraTests {
 
 	[Fact]
 	public void HitFlashEndsAfterItsTime() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject go = new GameObject("CharGfx", typeof(SkinnedMeshRenderer));
 		go.renderer.material = new Material(Shader.Find("Character"));
 		go.renderer.material.SetColor("_Overlay", Color.clear);
@@ -40,7 +27,7 @@ public class CombatCameraTests {
 
 	[Fact]
 	public void MultiplyAllSpeedTwiceThenOnceRestoresEveryBaseSpeed() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject go = new GameObject("Goon", typeof(Animation));
 		Animation anim = go.GetComponent<Animation>();
 		anim.AddClip(new AnimationClip("idle", 1), "idle");
@@ -55,7 +42,7 @@ public class CombatCameraTests {
 
 	[Fact]
 	public void AnimationSetsPlayTheWeaponVariantWhereTheAnimationHoldsIt() {
-		Char c = Level();
+		Char c = Play.Level();
 		c.animation.AddClip(new AnimationClip("idle staff", 1) { wrapMode = WrapMode.Loop }, "idle staff");
 		c.weaponControl.PickupWeapon(Weapons.Staff);
 		Engine.Frames(30);
@@ -71,7 +58,7 @@ public class CombatCameraTests {
 
 	[Fact]
 	public void ShurikenDamagesAnOpponentAndNeverItsOwner() {
-		Char c = Level();
+		Char c = Play.Level();
 		Goon goon = GoonAt(new Vector3(6, 0, 0));
 		float playerHealth = GameInfo.playerHealth;
 		Shuriken thrown = ((GameObject)Object.Instantiate(c.projectiles.prefab_Shuriken)).GetComponent<Shuriken>();
@@ -91,7 +78,7 @@ public class CombatCameraTests {
 
 	[Fact]
 	public void MeleeColliderHitsOnlyWhileLethal() {
-		Char c = Level();
+		Char c = Play.Level();
 		Goon goon = GoonAt(Utils.Find(c.gameObject, "RightHandCollider").transform.position);
 		Engine.Key(KeyCode.Z, true);
 		Engine.Frames(3);
@@ -105,7 +92,7 @@ public class CombatCameraTests {
 
 	[Fact]
 	public void CameraCrossFadeEndsOnTheNewScriptsPose() {
-		Engine.Reset();
+		Restart.Game();
 		CameraControl control = new GameObject("CamControl", typeof(Camera), typeof(CameraControl)).GetComponent<CameraControl>();
 		FrozenCam from = new GameObject("From", typeof(FrozenCam)).GetComponent<FrozenCam>();
 		FrozenCam to = new GameObject("To", typeof(FrozenCam)).GetComponent<FrozenCam>();

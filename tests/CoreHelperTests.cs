@@ -13,7 +13,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void Coroutines_Run_DrivesACoroutineAcrossFramesAndLevelLoads() {
-		Engine.Reset();
+		Restart.Game();
 		Engine.AddScene("a", () => { });
 		Engine.AddScene("b", () => { });
 		List<int> frames = new List<int>();
@@ -36,7 +36,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void RopePointManager_GetPoint_ChoosesTheNearestPointAheadAndAboveWithinRange() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject m = new GameObject("ropes");
 		m.tag = "RopePointManager";
 		RopePointManager rpm = m.AddComponent<RopePointManager>();
@@ -54,7 +54,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void Aspect_ConvertRectToNewContext_KeepsTheAnchorAndScalesWithResolution() {
-		Engine.Reset();
+		Restart.Game();
 		Aspect a = new Aspect();
 		a.aspect.aspectType = AspectType.scaleWithResolution;
 		Rect r = a.ConvertRectToNewContext(new Rect(100, 100, 200, 100), new Rect(0, 0, 800, 600), new Rect(0, 0, 1600, 1200));
@@ -66,7 +66,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void EasingFunction_EasesFromZeroToOneOnItsCurve() {
-		Engine.Reset();
+		Restart.Game();
 		EasingFunction inOut = EasingFunction.Create(EasingType.easeInOut);
 		Assert.Equal(0f, inOut.Ease(0f), 3);
 		Assert.Equal(0.5f, inOut.Ease(0.5f), 2);
@@ -79,7 +79,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void Timer_CountsGameTime_StandingStillUnderTimeScaleZero() {
-		Engine.Reset();
+		Restart.Game();
 		Timer unset = null;
 		Assert.False(unset);
 		Timer t = new Timer(1f);
@@ -97,7 +97,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void Timer_InRealTime_RunsOutUnderTimeScaleZero() {
-		Engine.Reset();
+		Restart.Game();
 		Time.timeScale = 0;
 		Timer t = new Timer(0.5f, true);
 		Engine.Frames(15);
@@ -114,7 +114,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void LevelStartUp_WaitUntilReady_RunsTheInitializersAndWaitsForThem() {
-		Engine.Reset();
+		Restart.Game();
 		Engine.AddScene("level", () => { });
 		Engine.AddScene("_Init", () => { new GameObject("_Init").tag = "_Init"; });
 		CheckForInit init = new GameObject("init").AddComponent<CheckForInit>();
@@ -137,7 +137,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void Utils_LoadScene_LoadsByNameAndByIndex() {
-		Engine.Reset();
+		Restart.Game();
 		Engine.AddScene("menu", () => new GameObject("in menu"));
 		Engine.AddScene("level", () => new GameObject("in level"));
 		List<string> seen = new List<string>();
@@ -148,7 +148,7 @@ public class CoreHelperTests {
 
 	[Fact]
 	public void Utils_GetDigit_HasDigit_CountFromTheUnits() {
-		Engine.Reset();
+		Restart.Game();
 		Assert.Equal(new[] { 1, 7, 0, 4, 0 }, new[] { Utils.GetDigit(4071, 0), Utils.GetDigit(4071, 1), Utils.GetDigit(4071, 2), Utils.GetDigit(4071, 3), Utils.GetDigit(4071, 4) });
 		Assert.True(Utils.HasDigit(4071, 2));
 		Assert.True(Utils.HasDigit(4071, 3));

@@ -11,24 +11,16 @@ public class EnemyJobTests {
 	// The example's level with its player, the controls overlay closed and the spawn invulnerability over; "extra" is built as an
 	// additional scene in place of the level's own wave unless that is kept.
 	static Char Level(Action extra = null, bool keepWave = false, Action<Wave> atLoad = null) {
-		Engine.Reset();
-		Scenes.Register();
-		if (extra != null) Engine.AddScene("Extra", extra);
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		Application.LoadLevel("Level_1");
-		Engine.Frame();
-		Wave wave = GameObject.Find("Wave").GetComponent<Wave>();
-		goonPrefab = wave.meleeGoon;
-		if (atLoad != null) atLoad(wave);
-		if (extra != null) {
-			if (!keepWave) Object.Destroy(wave.gameObject);
-			Application.LoadLevelAdditive("Extra");
-		}
-		Engine.Frames(59);
-		GameObject.FindWithTag("Pause").GetComponent<PauseScreen>().HideControls();
-		Engine.Frames(130);
-		return GameObject.FindWithTag("Char").GetComponent<Char>();
+		return Play.Level(() => {
+			Wave wave = GameObject.Find("Wave").GetComponent<Wave>();
+			goonPrefab = wave.meleeGoon;
+			if (atLoad != null) atLoad(wave);
+			if (extra != null) {
+				if (!keepWave) Object.Destroy(wave.gameObject);
+				Engine.AddScene("Extra", extra);
+				Application.LoadLevelAdditive("Extra");
+			}
+		});
 	}
 
 	static Goon[] Goons() { return Object.FindObjectsOfType(typeof(Goon)).Cast<Goon>().ToArray(); }
@@ -43,8 +35,6 @@ public class EnemyJobTests {
 	}
 
 	static void Kill(Enemy e) { e.DoDamage(new Damage(1000, Vector3.zero, false, false, Damage.Type.Other)); }
-
-	static bool Playing(string clip) { return ManagedAudio.GetClip(clip).isRunning; }
 
 	// E1 Goons fight
 
@@ -115,10 +105,8 @@ public class EnemyJobTests {
 			float x = g.transform.position.x, health = g.health;
 			if (Mathf.Abs(x - c.control.position.x) > 1.2f) Walk(c, x - 1.1f * Mathf.Sign(x - c.control.position.x), 20);
 			else {
-				Engine.Key(KeyCode.Z, true);
-				Engine.Frames(3);
-				Engine.Key(KeyCode.Z, false);
-				Engine.Frames(12);
+				Play.Hold(KeyCode.Z, 3);
+				Engine.Frames(11);
 			}
 			if (g == null || g.dead) break;
 			blocked |= g.blocking;
@@ -166,7 +154,7 @@ public class EnemyJobTests {
 		Assert.True(g.gameObject.activeSelf);
 		Kill(g);
 		Engine.Frames(5);
-		Assert.True(Playing("waveCompleted"));
+		Assert.True(Play.Playing("waveCompleted"));
 		Assert.Null(Object.FindObjectOfType(typeof(Wave)));
 		Assert.Equal(Game.State.Playing, Game.state);
 		Engine.Frames(60);
@@ -236,7 +224,7 @@ public class EnemyJobTests {
 		Assert.Equal(Game.State.Playing, Game.state);
 		Kill(goons[2]);
 		Engine.Frames(5);
-		Assert.True(Playing("waveCompleted"));
+		Assert.True(Play.Playing("waveCompleted"));
 		Engine.Frames(60);
 		Assert.Equal(Game.State.Victory, Game.state);
 	}
@@ -331,7 +319,7 @@ public class EnemyJobTests {
 		Assert.NotNull(Object.FindObjectOfType(typeof(RatWave)));
 		Kill(rats[1]);
 		Engine.Frames(30);
-		Assert.True(Playing("waveCompleted"));
+		Assert.True(Play.Playing("waveCompleted"));
 		Assert.Null(Object.FindObjectOfType(typeof(RatWave)));
 		Engine.Frames(180);
 		Assert.InRange(fading.renderer.material.GetColor("_Color").a, 0.01f, 0.99f);

@@ -25,7 +25,7 @@ public class GuiLayoutTests {
 	// M4
 	[Fact]
 	public void M4_RectAuthoredAt960x600_LandsScaledAt1920x1200() {
-		Engine.Reset();
+		Restart.Game();
 		Element2D e = El("M4_TITLE", 100, 100, 100, 100);
 		e.aspectSettings.aspect.scalePercentage = 0.5f;
 		Engine.Screen(1920, 1200);
@@ -35,7 +35,7 @@ public class GuiLayoutTests {
 
 	[Fact]
 	public void M4_TableCell_IsItsColumnAndRowOfTheElement() {
-		Engine.Reset();
+		Restart.Game();
 		Element2D e = El("M4_TABLE", 100, 100, 300, 200);
 		e.tableSettings.columns = 3;
 		e.tableSettings.rows = 4;
@@ -45,7 +45,7 @@ public class GuiLayoutTests {
 
 	[Fact]
 	public void M4_DropShadowedText_IsDrawnTwice_ShadowFirst() {
-		Engine.Reset();
+		Restart.Game();
 		El("M4_BUTTON", 200, 500, 160, 40);
 		GUIStyle style = new GUIStyle();
 		style.normal.textColor = Color.yellow;
@@ -64,7 +64,7 @@ public class GuiLayoutTests {
 	// M3
 	[Fact]
 	public void M3_MouseOverButton_SelectsIt_AndAClickIsReportedOnce() {
-		Engine.Reset();
+		Restart.Game();
 		El("M3_START", 100, 100, 200, 50);
 		El("M3_QUIT", 100, 300, 200, 50);
 		ButtonManager bm = Buttons("M3_START", "M3_QUIT");
@@ -85,27 +85,21 @@ public class GuiLayoutTests {
 
 	[Fact]
 	public void M3_ArrowKeys_MoveTheFocus() {
-		Engine.Reset();
+		Restart.Game();
 		El("M3_TOP", 380, 100, 200, 50);
 		El("M3_BOTTOM", 380, 400, 200, 50);
 		ButtonManager bm = Buttons("M3_TOP", "M3_BOTTOM");
 		Engine.Frame();
 		Assert.False(bm.IsSelected("M3_TOP") || bm.IsSelected("M3_BOTTOM"));
-		Engine.Key(KeyCode.DownArrow, true);
-		Engine.Frames(3);
-		Engine.Key(KeyCode.DownArrow, false);
-		Engine.Frame();
+		Play.Hold(KeyCode.DownArrow, 3);
 		Assert.True(bm.IsSelected("M3_BOTTOM"));
-		Engine.Key(KeyCode.UpArrow, true);
-		Engine.Frame();
-		Engine.Key(KeyCode.UpArrow, false);
-		Engine.Frame();
+		Play.Press(KeyCode.UpArrow);
 		Assert.True(bm.IsSelected("M3_TOP"));
 	}
 
 	[Fact]
 	public void M3_SelectKey_ClicksTheSelectedButton() {
-		Engine.Reset();
+		Restart.Game();
 		El("M3_OK", 100, 100, 200, 50);
 		ButtonManager bm = Buttons("M3_OK");
 		Mouse(150, 120, false);
@@ -124,7 +118,7 @@ public class GuiLayoutTests {
 	// M11: HUDIcon shows sprite-sheet frames through TextureMapper; the digits sheet is 4x4, frame 15 blank.
 	[Fact]
 	public void TextureMapper_DigitFrames_SetTheIconsUVs() {
-		Engine.Reset();
+		Restart.Game();
 		HUDIcon[] digits = new HUDIcon[2];
 		for (int i = 0; i < 2; i++) {
 			GameObject g = new GameObject("Score" + i);
@@ -144,7 +138,7 @@ public class GuiLayoutTests {
 	// M12: the pause fades grey and vignette in while time stands still.
 	[Fact]
 	public void M12_CamEffectFade_ReachesItsTargetAfterItsTime_InRealTime() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject cam = new GameObject("Main Camera");
 		GrayscaleMapEffect grey = cam.AddComponent<GrayscaleMapEffect>();
 		MappedVignetting vignette = cam.AddComponent<MappedVignetting>();

@@ -5,7 +5,7 @@ using Xunit;
 public class LocalizationTests {
 	[Fact]
 	public void M15_Translate_GivesTheShippedStringInTheCaseAsked() {
-		Engine.Reset();
+		Restart.Game();
 		Translator t = Localization.GetTranslator("localization");
 		Assert.Equal("Main menu", t.Translate("main_menu"));
 		t.myCase = Translator.Case.Upper;
@@ -14,7 +14,7 @@ public class LocalizationTests {
 
 	[Fact]
 	public void M15_Translate_MissingKeyComesBackAsItselfInTheCaseAsked() {
-		Engine.Reset();
+		Restart.Game();
 		Translator t = Localization.GetTranslator("localization");
 		t.myCase = Translator.Case.Upper;
 		Assert.Equal("NO_SUCH_KEY", t.Translate("no_such_key"));

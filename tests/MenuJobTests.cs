@@ -1,52 +1,17 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // M1-M4, M15: the start, the intro, level and character selection, menu focus and clicks, layout and text, run in the example's scenes.
-public class MenuJobTests : IDisposable {
-	// A new session after each test: no level or character chosen (a chosen one outlives the reset world's prefabs), audio on,
-	// the music channel back from the level's fade, save data read again from the emptied PlayerPrefs.
-	public void Dispose() {
-		GameSettings.SetAudio(GameSettings.AudioMode.on);
-		Channels.FadeVolumeForChannel("music", 1f, 0f);
-		typeof(LevelSelection).GetProperty("selectedLevel").SetValue(null, null);
-		typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null);
-		NewSaveSession();
-	}
-
-	static void NewSaveSession() { typeof(EncryptedPrefs).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false); }
-
+public class MenuJobTests {
 	static void Start(string scene) {
-		Engine.Reset();
+		Restart.Game();
 		Scenes.Register();
 		Application.LoadLevel(scene);
 		Engine.Frame();
 	}
 
-	static bool Drew(string text) { return Engine.drawn.Any(d => d.text == text); }
-
 	static Engine.Drawn Drawn(string texture) { return Engine.drawn.Last(d => d.texture == texture); }
-
-	// A press and release of the mouse in the middle of the element, then time for the screen to answer.
-	static void Click(string element, int frames = 5) {
-		Rect r = Master2D.Rectangle(element);
-		float x = r.x + r.width / 2, y = Screen.height - (r.y + r.height / 2);
-		Engine.Mouse(x, y, true);
-		Engine.Frame();
-		Engine.Mouse(x, y, false);
-		Engine.Frames(frames);
-	}
-
-	static void Press(KeyCode key) {
-		Engine.Key(key, true);
-		Engine.Frame();
-		Engine.Key(key, false);
-		Engine.Frame();
-	}
-
-	static bool Playing(string clip) { return ManagedAudio.GetClip(clip).isRunning; }
 
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
@@ -56,16 +21,16 @@ public class MenuJobTests : IDisposable {
 		bool full = false, controls = false;
 		for (int i = 0; i < 300 && Application.loadedLevelName == "_LoadingScreen"; i++) {
 			Engine.Frame();
-			full |= Drew("100%");
-			controls |= Drew("Move");
+			full |= Play.Drew("100%");
+			controls |= Play.Drew("Move");
 		}
 		Assert.True(full);
 		Assert.True(controls);
 		Assert.Equal("_IntroScreen", Application.loadedLevelName);
 		Engine.Frames(60);
-		Assert.True(Playing("music_intro"));
+		Assert.True(Play.Playing("music_intro"));
 		Assert.Contains(Engine.drawn, d => d.texture == "intro_bg");
-		Click("INTRO_BUTTON", 60);
+		Play.Click("INTRO_BUTTON", 60);
 		Assert.Equal("_SelectionScreen", Application.loadedLevelName);
 	}
 
@@ -73,18 +38,17 @@ public class MenuJobTests : IDisposable {
 	public void M2_StartLoadsTheChosenLevelWithTheChosenCharacter() {
 		Start("_SelectionScreen");
 		Engine.Frames(60);
-		Click("LEVEL_1_THUMB");
-		Click("CHARACTER_2");
+		Play.Click("LEVEL_1_THUMB");
+		Play.Click("CHARACTER_2");
 		Assert.Contains(Engine.drawn, d => d.texture == "owen_large");
-		Click("SELECTION_START", 90);
+		Play.Click("SELECTION_START", 90);
 		Assert.Equal("Level_1", Application.loadedLevelName);
 		Assert.Equal("Owen(Clone)", GameObject.FindWithTag("Char").name);
 	}
 
-	// The selection screen with its levels swapped for these before it starts, each with its thumbnail element; a new session's save data.
+	// The selection screen with its levels swapped for these before it starts, each with its thumbnail element.
 	static LevelSelection Levels(params LevelInfo[] levels) {
 		Start("_SelectionScreen");
-		NewSaveSession();
 		foreach (LevelInfo l in levels) {
 			l.preview = l.thumbnailNormal = l.thumbnailActive = Scenes.Tex("level_" + l.id);
 			foreach (string s in new[] { "_THUMB", "_LOCK" }) {
@@ -107,9 +71,9 @@ public class MenuJobTests : IDisposable {
 		Engine.Frames(60);
 		Assert.Equal(new[] { true, true, true, false, false }, ls.levels.Select(l => l.available));
 		Assert.Equal(2, Engine.drawn.Count(d => d.texture == "lock"));
-		Click("LEVEL_3_THUMB");
+		Play.Click("LEVEL_3_THUMB");
 		Assert.Equal(3, LevelSelection.selectedLevel.id);
-		Click("LEVEL_5_THUMB");
+		Play.Click("LEVEL_5_THUMB");
 		Assert.Equal(3, LevelSelection.selectedLevel.id);
 	}
 
@@ -117,13 +81,13 @@ public class MenuJobTests : IDisposable {
 	public void M2_CharactersAreLimitedToTheLevels_TheSelectedOneMovesToTheFirstAllowed() {
 		Levels(new LevelInfo { id = 1 }, new LevelInfo { id = 2, forceUnlock = true, availableCharacters = new[] { 3, 2 } });
 		Engine.Frames(60);
-		Click("LEVEL_1_THUMB");
-		Click("CHARACTER_1");
+		Play.Click("LEVEL_1_THUMB");
+		Play.Click("CHARACTER_1");
 		Assert.Equal(1, CharacterSelection.selectedCharacter.id);
-		Click("LEVEL_2_THUMB");
+		Play.Click("LEVEL_2_THUMB");
 		Assert.Equal(3, CharacterSelection.selectedCharacter.id);
 		Assert.Equal(Master2D.Rectangle("CHARACTER_1_LOCK"), Drawn("lock").rect);
-		Click("CHARACTER_1");
+		Play.Click("CHARACTER_1");
 		Assert.Equal(3, CharacterSelection.selectedCharacter.id);
 		Assert.Contains(Engine.drawn, d => d.texture == "amanda_large");
 	}
@@ -143,7 +107,7 @@ public class MenuJobTests : IDisposable {
 		}
 		Engine.Frames(60);
 		Assert.NotNull(GameObject.Find("mike_model(Clone)"));
-		Click("CHARACTER_3", 60);
+		Play.Click("CHARACTER_3", 60);
 		Assert.Null(GameObject.Find("mike_model(Clone)"));
 		Assert.NotNull(GameObject.Find("amanda_model(Clone)"));
 	}
@@ -152,11 +116,11 @@ public class MenuJobTests : IDisposable {
 	public void M3_KeyboardFocusesTheIntroButtonWithItsHoverSound_AndTheSelectKeyClicksIt() {
 		Start("_IntroScreen");
 		Engine.Frames(60);
-		Assert.False(Playing("buttonhover"));
-		Press(KeyCode.DownArrow);
+		Assert.False(Play.Playing("buttonhover"));
+		Play.Press(KeyCode.DownArrow);
 		Assert.True(Find<ButtonManager>("ButtonManager").IsSelected("INTRO_BUTTON"));
-		Assert.True(Playing("buttonhover"));
-		Press(KeyCode.Return);
+		Assert.True(Play.Playing("buttonhover"));
+		Play.Press(KeyCode.Return);
 		Engine.Frames(60);
 		Assert.Equal("_SelectionScreen", Application.loadedLevelName);
 	}
@@ -169,14 +133,14 @@ public class MenuJobTests : IDisposable {
 		Rect audio = Master2D.Rectangle("AV_BUTTON_0");
 		Engine.Mouse(audio.x + 10, Screen.height - audio.y - 10, false);
 		Engine.Frame();
-		Assert.True(Playing("buttonhover"));
-		Click("AV_BUTTON_0", 1);
-		Assert.True(Playing("buttonclick"));
+		Assert.True(Play.Playing("buttonhover"));
+		Play.Click("AV_BUTTON_0", 1);
+		Assert.True(Play.Playing("buttonclick"));
 	}
 
 	[Fact]
 	public void M4_At1280x1024TheIntroAndSelectionDrawScaled_AndTheScaledButtonClicks() {
-		Engine.Reset();
+		Restart.Game();
 		Engine.Screen(1280, 1024);
 		Scenes.Register();
 		Application.LoadLevel("_IntroScreen");
@@ -184,7 +148,7 @@ public class MenuJobTests : IDisposable {
 		Rect button = Master2D.Rectangle("INTRO_BUTTON");
 		Assert.NotEqual(new Rect(380, 420, 200, 60), button);
 		Assert.Equal(button, Engine.drawn.Last(d => d.text == "START").rect);
-		Click("INTRO_BUTTON", 90);
+		Play.Click("INTRO_BUTTON", 90);
 		Assert.Equal("_SelectionScreen", Application.loadedLevelName);
 		// The portrait is drawn from its Element2D directly, not looked up by id.
 		Rect portrait = Master2D.Rectangle("CHARACTER_PORTRAIT");
@@ -196,12 +160,12 @@ public class MenuJobTests : IDisposable {
 	public void M15_ScreensShowTheShippedStrings_UpperCaseOnScreens_AsWrittenInTheControls() {
 		Start("_LoadingScreen");
 		Engine.Frames(40);
-		Assert.True(Drew("LOADING"));
-		Assert.True(Drew("Move"));
-		Assert.True(Drew("Weapon"));
+		Assert.True(Play.Drew("LOADING"));
+		Assert.True(Play.Drew("Move"));
+		Assert.True(Play.Drew("Weapon"));
 		Application.LoadLevel("_SelectionScreen");
 		Engine.Frames(60);
-		Assert.True(Drew("SELECT LEVEL"));
-		Assert.True(Drew("FIGHT YOUR WAY THROUGH THE GOONS."));
+		Assert.True(Play.Drew("SELECT LEVEL"));
+		Assert.True(Play.Drew("FIGHT YOUR WAY THROUGH THE GOONS."));
 	}
 }

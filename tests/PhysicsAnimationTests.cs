@@ -24,7 +24,7 @@ public class PhysicsAnimationTests {
 	// E8
 	[Fact]
 	public void E8_MovingPlatform_CarriesThePlayerStandingOnIt_AndLetsHimGoAfterHeLeaves() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject platform = Box("Platform", null, Vector3.zero, new Vector3(4, 1, 4), true);
 		platform.AddComponent<MovingPlatformParenting>();
 		GameObject player = Rider("Player", new Vector3(0, 1, 0));
@@ -43,7 +43,7 @@ public class PhysicsAnimationTests {
 
 	[Fact]
 	public void CollisionForward_RelaysTriggerEnterAndExit_ToItsTarget() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject lift = new GameObject("Lift");
 		lift.AddComponent<MovingPlatformParenting>();
 		GameObject zone = Box("Zone", null, Vector3.zero, new Vector3(4, 1, 4), true);
@@ -59,7 +59,7 @@ public class PhysicsAnimationTests {
 
 	[Fact]
 	public void AnimPlayer_PlaysItsClipAtItsSpeed_ToTheEnd() {
-		Engine.Reset();
+		Restart.Game();
 		GameObject g = new GameObject("Turntable");
 		Animation a = g.AddComponent<Animation>();
 		a.AddClip(new AnimationClip("spin", 1f) { wrapMode = WrapMode.Once }, "spin");
@@ -78,17 +78,11 @@ public class PhysicsAnimationTests {
 	// C5: the follow camera fades only the colliders on the CameraOccluder layer between it and the player, back once clear.
 	[Fact]
 	public void C5_ObjectFading_FadesOnlyTheOccludersOnItsLayer() {
-		Engine.Reset();
-		Scenes.Register();
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = false;
-		Application.LoadLevel("Level_1");
-		Engine.Frames(130);
+		Char player = Play.LevelWithoutOverlay();
 		CameraControl control = GameObject.FindWithTag("CameraControl").GetComponent<CameraControl>();
 		ObjectFading fading = control.fading = control.affectedCamera.gameObject.AddComponent<ObjectFading>();
 		fading.transparentMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = "fade" };
-		Vector3 between = (control.affectedCamera.transform.position + GameObject.FindWithTag("Char").GetComponent<Char>().control.position) / 2;
+		Vector3 between = (control.affectedCamera.transform.position + player.control.position) / 2;
 		Material brick = new Material(Shader.Find("Diffuse")) { name = "brick" };
 		GameObject wall = Box("Wall", null, between, Vector3.one, false), pillar = Box("Pillar", null, between + new Vector3(0, 0, 1), Vector3.one, false);
 		wall.layer = LayerMask.NameToLayer("CameraOccluder");

@@ -3,43 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // P1–P6, P14, M11–M13: the player in the example's level, its HUD, fades and music, driven by keys.
-public class PlayerJobTests : System.IDisposable {
-	// The selection and the channels' fades are statics that outlive the engine's reset: leave them as a new session has them.
-	public void Dispose() {
-		Unselect();
-		Channels.FadeVolumeForChannel("sfx", 1, 0);
-		Channels.FadeVolumeForChannel("music", 1, 0);
-	}
-
-	// The example's level with the default player: the controls overlay not shown, the 2 s of spawn invulnerability over.
-	static Char Level(int frames = 130) {
-		Unselect();
-		Engine.Reset();
-		Scenes.Register();
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = false;
-		Application.LoadLevel("Level_1");
-		Engine.Frames(frames);
-		return GameObject.FindWithTag("Char").GetComponent<Char>();
-	}
-
-	static void Unselect() { typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null); }
-
-	static void Hold(KeyCode key, int frames) {
-		Engine.Key(key, true);
-		Engine.Frames(frames);
-		Engine.Key(key, false);
-		Engine.Frame();
-	}
-
-	static void Click(float x, float y) {
-		Engine.Mouse(x, Scenes.H - y, true);
-		Engine.Frame();
-		Engine.Mouse(x, Scenes.H - y, false);
-		Engine.Frame();
-	}
-
+public class PlayerJobTests {
 	// A box as a level holds it: a trigger zone with its component, or a solid block.
 	static GameObject Box(string name, Vector3 pos, Vector3 size, bool trigger, string tag = null) {
 		GameObject g = new GameObject(name);
@@ -70,15 +34,15 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P1_Spawn_ChosenCharacterWiredAtSpawnPointAndBlinksFor2s() {
-		Engine.Reset();
+		Restart.Game();
 		Engine.Screen(Scenes.W, Scenes.H);
 		Scenes.Register();
 		Application.LoadLevel(0);
 		Engine.Frames(240);
-		Click(480, 450);
+		Play.ClickAt(480, 450, 1);
 		Engine.Frames(120);
-		Click(705, 440);
-		Click(850, 565);
+		Play.ClickAt(705, 440, 1);
+		Play.ClickAt(850, 565, 1);
 		for (int i = 0; i < 200 && Application.loadedLevelName != "Level_1"; i++) Engine.Frame();
 		Engine.Frame();
 
@@ -112,7 +76,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P2_Walk_ArrowsMoveAtTheSpeedLimitTurnAndStop() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Vector3 start = c.control.position;
 		Engine.Key(KeyCode.RightArrow, true);
 		Engine.Frames(60);
@@ -124,13 +88,13 @@ public class PlayerJobTests : System.IDisposable {
 		Assert.InRange(c.control.position.x - start.x, 6f, 8f);
 		Assert.Equal(start.y, c.control.position.y, 2);
 		Assert.Equal(1f, c.animation["idle"].weight);
-		Hold(KeyCode.LeftArrow, 20);
+		Play.Hold(KeyCode.LeftArrow, 20);
 		Assert.Equal(-1f, c.control.direction.x);
 	}
 
 	[Fact]
 	public void P2_Walk_StaysInTheLaneAndFallsOffEdges() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		float floor = c.control.position.y;
 		c.control.position += new Vector3(0, 0, 2);
 		Engine.Frame();
@@ -143,7 +107,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P2_CrouchSlide_SlowsToAStopOnTheFloorAndStandsUp() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Engine.Key(KeyCode.RightArrow, true);
 		Engine.Frames(40);
 		Engine.Key(KeyCode.DownArrow, true);
@@ -167,12 +131,12 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P3_Jump_SpaceJumpsOrAltJumpsAndLandsWithASound() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		bool plain = false, alt = false;
 		for (int i = 0; i < 10 && !(plain && alt); i++) {
 			float y0 = c.control.position.y, top = y0;
 			bool landed = false;
-			Hold(KeyCode.Space, 1);
+			Play.Hold(KeyCode.Space, 1);
 			for (int f = 0; f < 70; f++) {
 				Engine.Frame();
 				top = Mathf.Max(top, c.control.position.y);
@@ -190,11 +154,11 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P3_WallJump_JumpingAtABuildingSticksThenSpaceJumpsAway() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Box("Building", new Vector3(3.5f, 2.5f, 0), new Vector3(1, 6, 4), false, "Building");
 		Engine.Key(KeyCode.RightArrow, true);
 		Engine.Frames(12);
-		Hold(KeyCode.Space, 1);
+		Play.Hold(KeyCode.Space, 1);
 		for (int i = 0; i < 30 && !c.groundControl.isSticking; i++) Engine.Frame();
 		Engine.Key(KeyCode.RightArrow, false);
 		Assert.True(c.groundControl.isSticking);
@@ -203,7 +167,7 @@ public class PlayerJobTests : System.IDisposable {
 		Assert.True(c.groundControl.isSticking);
 		Assert.InRange(y - c.control.position.y, 0f, 0.5f);
 		Assert.True(c.animation["stick to wall"].enabled || c.animation["jump down"].enabled);
-		Hold(KeyCode.Space, 1);
+		Play.Hold(KeyCode.Space, 1);
 		Assert.False(c.groundControl.isSticking);
 		Assert.Equal(-1f, c.control.direction.x);
 		Engine.Frames(10);
@@ -213,15 +177,15 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P3_WallJump_OtherWallsAndLowHitsDoNotStick() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Box("Wall", new Vector3(3.5f, 2.5f, 0), new Vector3(1, 6, 4), false);
 		Engine.Key(KeyCode.RightArrow, true);
 		Engine.Frames(12);
-		Hold(KeyCode.Space, 1);
+		Play.Hold(KeyCode.Space, 1);
 		for (int i = 0; i < 60; i++) { Engine.Frame(); Assert.False(c.groundControl.isSticking); }
 		Engine.Key(KeyCode.RightArrow, false);
 
-		c = Level();
+		c = Play.LevelWithoutOverlay();
 		Box("Building", new Vector3(3.5f, 2.5f, 0), new Vector3(1, 6, 4), false, "Building");
 		Engine.Key(KeyCode.RightArrow, true);
 		for (int i = 0; i < 60; i++) { Engine.Frame(); Assert.False(c.groundControl.isSticking); }
@@ -232,7 +196,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P4_Ladder_ClimbsWithUpHoldsStillAndJumpsOffAtTheTop() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Zone<ClimbPoint>(new Vector3(3, 2, 0), new Vector3(1, 4, 2));
 		Engine.Key(KeyCode.RightArrow, true);
 		for (int i = 0; i < 60 && !c.groundControl.isClimbing; i++) Engine.Frame();
@@ -241,7 +205,7 @@ public class PlayerJobTests : System.IDisposable {
 		Assert.Equal(2.5f, c.control.position.x, 2);
 		Assert.True(c.animation["climb loop"].enabled);
 		float y = c.control.position.y;
-		Hold(KeyCode.UpArrow, 12);
+		Play.Hold(KeyCode.UpArrow, 12);
 		Assert.InRange(c.control.position.y - y, 1f, 1.1f);
 		Engine.Frames(30);
 		y = c.control.position.y;
@@ -258,32 +222,32 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P4_Ladder_DownAtTheFootStepsOff() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Zone<ClimbPoint>(new Vector3(3, 2, 0), new Vector3(1, 4, 2));
-		Hold(KeyCode.RightArrow, 30);
+		Play.Hold(KeyCode.RightArrow, 30);
 		Assert.True(c.groundControl.isClimbing);
-		Hold(KeyCode.DownArrow, 5);
+		Play.Hold(KeyCode.DownArrow, 5);
 		Assert.False(c.groundControl.isClimbing);
 	}
 
 	[Fact]
 	public void P4_Slope_CountsAsGroundUntilLeftOrReset() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Zone<SlopePoint>(new Vector3(4, 3, 0), new Vector3(3, 6, 2));
-		Hold(KeyCode.RightArrow, 30);
+		Play.Hold(KeyCode.RightArrow, 30);
 		Assert.True(c.groundControl.walkingOnSlope);
 		c.control.position += new Vector3(0, 2, 0);
 		Engine.Frame();
 		Assert.True(c.groundControl.isGrounded);
 		float y = c.control.position.y;
-		Hold(KeyCode.Space, 1);
+		Play.Hold(KeyCode.Space, 1);
 		Engine.Frames(10);
 		Assert.True(c.control.position.y > y);
 		Engine.Frames(40);
-		Hold(KeyCode.RightArrow, 60);
+		Play.Hold(KeyCode.RightArrow, 60);
 		Assert.False(c.groundControl.walkingOnSlope);
 
-		c = Level();
+		c = Play.LevelWithoutOverlay();
 		Zone<SlopePoint>(new Vector3(4, 3, 0), new Vector3(3, 6, 2));
 		Zone<ExitSlopePoint>(new Vector3(5.25f, 3, 0), new Vector3(0.5f, 6, 2));
 		Engine.Key(KeyCode.RightArrow, true);
@@ -298,9 +262,9 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P4_Slide_CrouchInASlideZoneKeepsSlidingUntilItsEnd() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Zone<SlidePoint>(new Vector3(6, 2, 0), new Vector3(8, 4, 2));
-		Hold(KeyCode.RightArrow, 45);
+		Play.Hold(KeyCode.RightArrow, 45);
 		Engine.Key(KeyCode.DownArrow, true);
 		Engine.Frames(60);
 		Assert.True(c.groundControl.isCrouching);
@@ -318,7 +282,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P5_Block_XCutsBlockableDamageTo20Percent() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Engine.Key(KeyCode.X, true);
 		Engine.Frames(5);
 		Assert.True(c.player.blocking);
@@ -340,21 +304,21 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P5_Block_NotWhileCrouchingOrInTheAirAndNoCrouchWhileBlocking() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Engine.Key(KeyCode.DownArrow, true);
 		Engine.Frames(3);
-		Hold(KeyCode.X, 5);
+		Play.Hold(KeyCode.X, 5);
 		Assert.False(c.player.blocking);
 		Engine.Key(KeyCode.DownArrow, false);
 		Engine.Frames(10);
-		Hold(KeyCode.Space, 1);
+		Play.Hold(KeyCode.Space, 1);
 		Engine.Frames(10);
-		Hold(KeyCode.X, 3);
+		Play.Hold(KeyCode.X, 3);
 		Assert.False(c.player.blocking);
 		Engine.Frames(60);
 		Engine.Key(KeyCode.X, true);
 		Engine.Frames(3);
-		Hold(KeyCode.DownArrow, 5);
+		Play.Hold(KeyCode.DownArrow, 5);
 		Assert.True(c.player.blocking);
 		Assert.False(c.groundControl.isCrouching);
 	}
@@ -363,7 +327,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P6_Damage_HurtsFlashesAndPushesAwayFromTheSender() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		GameObject enemy = Box("Enemy", c.control.position + new Vector3(2, 0, 0), Vector3.one, true, "Enemy");
 		Hit(c, 30, true, enemy);
 		Assert.Equal(70f, GameInfo.playerHealth);
@@ -376,9 +340,9 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P6_Death_CostsALifeAndRespawnsAtTheLastSavePointWithWeapon0() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Vector3 save = Zone<SavePoint>(new Vector3(3, 1, 0), new Vector3(1, 2, 2)).transform.position;
-		Hold(KeyCode.RightArrow, 60);
+		Play.Hold(KeyCode.RightArrow, 60);
 		c.weaponControl.PickupWeapon(Weapons.Staff);
 		Assert.Equal(Weapons.Staff, c.weaponControl.activeWeapon.name);
 		Hit(c, 200, true);
@@ -395,13 +359,13 @@ public class PlayerJobTests : System.IDisposable {
 		Assert.Equal(Weapons.Melee, c.weaponControl.activeWeapon.name);
 		Assert.True(c.player.invunerable);
 		Assert.Equal(1f, Time.timeScale);
-		Hold(KeyCode.LeftArrow, 20);
+		Play.Hold(KeyCode.LeftArrow, 20);
 		Assert.True(c.control.position.x < save.x - 1);
 	}
 
 	[Fact]
 	public void P6_GameOver_WhenTheLastLifeIsLost() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		GameInfo.playerLives = 1;
 		Hit(c, 200, false);
 		Engine.Frames(125);
@@ -415,7 +379,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P6_DeathBox_DropsThePlayerAfterItsDelay() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Zone<DeathBox>(new Vector3(3, 1, 0), new Vector3(1, 2, 2));
 		Engine.Key(KeyCode.RightArrow, true);
 		for (int i = 0; i < 60 && c.controls.allowControls; i++) Engine.Frame();
@@ -429,7 +393,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P6_KeepDistance_LandingOnAnEnemyPushesOff() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		GameObject enemy = Box("Enemy", new Vector3(3, 1, 0), new Vector3(1, 2, 2), false, "Enemy");
 		c.control.position = new Vector3(3.2f, 4, 0);
 		for (int i = 0; i < 60 && !c.groundControl.charController.isGrounded; i++) Engine.Frame();
@@ -443,7 +407,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void P14_IdleZoom_ZoomsInWhenStillAndBackOnAKeyOrMove() {
-		Char c = Level(30);
+		Char c = Play.LevelWithoutOverlay(30);
 		Transform cam = GameObject.FindWithTag("MainCamera").transform;
 		Assert.False(c.idle.idle);
 		Engine.Frames(60);
@@ -451,14 +415,14 @@ public class PlayerJobTests : System.IDisposable {
 		Assert.Equal(1f, c.camDirector.zoomControl.currentZoom);
 		Engine.Frames(200);
 		float near = cam.position.z;
-		Hold(KeyCode.X, 3);
+		Play.Hold(KeyCode.X, 3);
 		Assert.False(c.idle.idle);
 		Assert.Equal(0f, c.camDirector.zoomControl.currentZoom);
 		Engine.Frames(30);
 		Assert.True(cam.position.z < near);
 		Engine.Frames(60);
 		Assert.True(c.idle.idle);
-		Hold(KeyCode.RightArrow, 10);
+		Play.Hold(KeyCode.RightArrow, 10);
 		Assert.False(c.idle.idle);
 	}
 
@@ -466,7 +430,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void M11_HUD_ShowsHealthLivesScoreAmmoAndWeapon() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		HUD hud = HUD.instance;
 		Assert.Equal(1f, hud.healthBar.renderer.material.GetFloat("_AlphaCut"));
 		Assert.All(hud.lifeIcons, i => Assert.Equal(1f, i.alpha));
@@ -493,7 +457,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void M11_HUD_HealthBelow25PulsesAndBeeps() {
-		Char c = Level();
+		Char c = Play.LevelWithoutOverlay();
 		Material bar = HUD.instance.healthBar.renderer.material;
 		Hit(c, 50, false);
 		for (int i = 0; i < 60; i++) { Engine.Frame(); Assert.Equal(0f, bar.GetColor("_AddColor").a); }
@@ -515,7 +479,7 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void M12_Fades_LevelFadesInAndDeathTurnsTheScreenGreyUntilRespawn() {
-		Char c = Level(1);
+		Char c = Play.LevelWithoutOverlay(1);
 		Assert.Equal(1f, Fader.color.a);
 		Engine.Frames(60);
 		Assert.Equal(0f, Fader.color.a);
@@ -541,26 +505,19 @@ public class PlayerJobTests : System.IDisposable {
 
 	[Fact]
 	public void M13_Music_LevelTrackReplacesTheMenuTrackAndDeathLowersTheChannels() {
-		Engine.Reset();
-		Channels.FadeVolumeForChannel("sfx", 1, 0);
-		Channels.FadeVolumeForChannel("music", 1, 0);
-		Scenes.Register();
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = false;
-		Engine.Frame();
-		GameObject.FindWithTag("Music").GetComponent<Music>().CrossFadeMusic("music_menu", 1, 0.2f);
-		Engine.Frames(20);
-		AudioSource menu = ManagedAudio.GetClip("music_menu").sources[0];
-		Application.LoadLevel("Level_1");
-		Engine.Frames(30);
+		AudioSource menu = null;
+		Char c = Play.LevelWithoutOverlay(30, () => {
+			Engine.Frame();
+			GameObject.FindWithTag("Music").GetComponent<Music>().CrossFadeMusic("music_menu", 1, 0.2f);
+			Engine.Frames(20);
+			menu = ManagedAudio.GetClip("music_menu").sources[0];
+		});
 		AudioSource level = ManagedAudio.GetClip("music_level").sources[0];
 		Assert.True(level.isPlaying);
 		Assert.Equal(1f, level.volume, 2);
 		Assert.True(menu == null);
 
 		Engine.Frames(100);
-		Char c = GameObject.FindWithTag("Char").GetComponent<Char>();
 		Hit(c, 200, false);
 		Engine.Frames(100);
 		Assert.Equal(0.7f, level.volume, 2);

@@ -4,27 +4,16 @@ using UnityEngine;
 using Xunit;
 
 // P7–P13: the player's weapons and special moves in the example's level, against its goon, driven by keys.
-public class WeaponJobTests : IDisposable {
-	public void Dispose() {
-		typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null);
-	}
-
+public class WeaponJobTests {
 	// The example's level with the chosen character (0: the level's default, Mike): no controls overlay, the 2 s of spawn invulnerability over.
 	static Char Level(int character = 0) {
-		Engine.Reset();
-		Scenes.Register();
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = false;
-		if (character > 0) {
+		return Play.LevelWithoutOverlay(130, () => {
+			if (character == 0) return;
 			Application.LoadLevel("_SelectionScreen");
 			Engine.Frame();
 			CharacterSelection cs = (CharacterSelection)UnityEngine.Object.FindObjectOfType(typeof(CharacterSelection));
 			typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, cs.characters[character - 1]);
-		}
-		Application.LoadLevel("Level_1");
-		Engine.Frames(130);
-		return GameObject.FindWithTag("Char").GetComponent<Char>();
+		});
 	}
 
 	// Levels after the first, as the example builds Level_1 but continuing the game (Game.isLevelBegin off).
@@ -43,34 +32,6 @@ public class WeaponJobTests : IDisposable {
 		return g;
 	}
 
-	// A pickup as a level holds it: a trigger box with a visible mesh, at x.
-	static T Item<T>(float x) where T : Pickup {
-		GameObject g = new GameObject(typeof(T).Name, typeof(BoxCollider), typeof(MeshRenderer));
-		g.GetComponent<BoxCollider>().isTrigger = true;
-		g.transform.position = new Vector3(x, 1, 0);
-		return g.AddComponent<T>();
-	}
-
-	static void Press(KeyCode key, int thenFrames = 1) {
-		Engine.Key(key, true);
-		Engine.Frame();
-		Engine.Key(key, false);
-		Engine.Frames(thenFrames);
-	}
-
-	static void Hold(KeyCode key, int frames) {
-		Engine.Key(key, true);
-		Engine.Frames(frames);
-		Engine.Key(key, false);
-		Engine.Frame();
-	}
-
-	static void Walk(float axis, int frames) {
-		Engine.Axis("Horizontal", axis);
-		Engine.Frames(frames);
-		Engine.Axis("Horizontal", 0);
-	}
-
 	static Weapons Active(Char c) { return c.weaponControl.activeWeapon.name; }
 
 	static string Icon() { return HUD.instance.weaponIcon.texture.name; }
@@ -80,7 +41,7 @@ public class WeaponJobTests : IDisposable {
 	// Presses Z with the goon placed in reach, then waits out the attack; gives the goon's health after it.
 	static float Strike(Char c, Goon g, string clip, int frames, float reach = 1) {
 		Goon(c, reach);
-		Press(KeyCode.Z, 5);
+		Play.Press(KeyCode.Z, 5);
 		Assert.True(c.animation.IsPlaying(clip), clip);
 		Engine.Frames(frames);
 		return g.health;
@@ -92,23 +53,23 @@ public class WeaponJobTests : IDisposable {
 	public void P7_PickupsAdd_NumberKeysSelect_ShiftAndCCycle_TheHudShowsTheWeapon_AndTheNextLevelKeepsThem() {
 		Char c = Level();
 		NextLevels("Level_2");
-		Item<WeaponPickup>(-1.5f).weapon = Weapons.Staff;
-		Item<WeaponPickup>(-3).weapon = Weapons.Nunchucks;
-		Walk(-1, 60);
+		Play.Item<WeaponPickup>(-1.5f).weapon = Weapons.Staff;
+		Play.Item<WeaponPickup>(-3).weapon = Weapons.Nunchucks;
+		Play.Walk(-1, 60);
 		Assert.Equal(Weapons.Nunchucks, Active(c));
 		Assert.Equal("weapon_Nunchucks", Icon());
-		Press(KeyCode.Alpha1);
+		Play.Press(KeyCode.Alpha1);
 		Assert.Equal(Weapons.Melee, Active(c));
 		Assert.Equal("weapon_Melee", Icon());
-		Press(KeyCode.Alpha2);
+		Play.Press(KeyCode.Alpha2);
 		Assert.Equal(Weapons.Staff, Active(c));
-		Press(KeyCode.C);
+		Play.Press(KeyCode.C);
 		Assert.Equal(Weapons.Nunchucks, Active(c));
-		Press(KeyCode.LeftShift);
+		Play.Press(KeyCode.LeftShift);
 		Assert.Equal(Weapons.Melee, Active(c));
-		Press(KeyCode.Alpha9);
+		Play.Press(KeyCode.Alpha9);
 		Assert.Equal(Weapons.Melee, Active(c));
-		Press(KeyCode.Alpha2);
+		Play.Press(KeyCode.Alpha2);
 
 		Application.LoadLevel("Level_2");
 		Engine.Frames(130);
@@ -123,12 +84,12 @@ public class WeaponJobTests : IDisposable {
 	public void P7_NoSwitchWhileTheWeaponIsInUse() {
 		Char c = Level();
 		c.weaponControl.PickupWeapon(Weapons.Staff);
-		Press(KeyCode.Z, 5);
-		Press(KeyCode.Alpha1);
-		Press(KeyCode.C);
+		Play.Press(KeyCode.Z, 5);
+		Play.Press(KeyCode.Alpha1);
+		Play.Press(KeyCode.C);
 		Assert.Equal(Weapons.Staff, Active(c));
 		Engine.Frames(60);
-		Press(KeyCode.Alpha1);
+		Play.Press(KeyCode.Alpha1);
 		Assert.Equal(Weapons.Melee, Active(c));
 	}
 
@@ -163,7 +124,7 @@ public class WeaponJobTests : IDisposable {
 		Assert.Equal(12, Strike(c, g, "crouch kick", 40));
 		Engine.Key(KeyCode.DownArrow, false);
 		Engine.Frames(20);
-		Hold(KeyCode.Space, 8);
+		Play.Hold(KeyCode.Space, 8);
 		Engine.Frames(27);
 		Assert.Equal(8, Strike(c, g, "jump kick", 40));
 		Assert.True(c.groundControl.isGrounded);
@@ -191,7 +152,7 @@ public class WeaponJobTests : IDisposable {
 		Assert.Null(GameObject.Find("Large_staff"));
 		Assert.NotNull(GameObject.Find("Large_staff_Gfx"));
 		Goon g = Goon(c, 1.2f);
-		Press(KeyCode.Z, 5);
+		Play.Press(KeyCode.Z, 5);
 		Assert.NotNull(GameObject.Find("Large_staff"));
 		Assert.Null(GameObject.Find("Large_staff_Gfx"));
 		Engine.Frames(45);
@@ -224,7 +185,7 @@ public class WeaponJobTests : IDisposable {
 		c.weaponControl.PickupWeapon(Weapons.Shurikens);
 		c.weaponControl.GiveAmmo(Weapons.Shurikens, 1);
 		Goon g = Goon(c, 5);
-		Press(KeyCode.Z, 12);
+		Play.Press(KeyCode.Z, 12);
 		Shuriken s = (Shuriken)UnityEngine.Object.FindObjectOfType(typeof(Shuriken));
 		float x = s.transform.position.x;
 		Engine.Frames(5);
@@ -235,19 +196,19 @@ public class WeaponJobTests : IDisposable {
 		Assert.Equal(20, g.health);
 		Assert.Null(GameObject.Find("Shuriken_Gfx"));
 
-		Item<AmmoPickup>(0).ammo = 2;
+		Play.Item<AmmoPickup>(0).ammo = 2;
 		Engine.Frames(20);
 		Assert.Equal(2, Ammo(c));
 		Assert.Equal(2, GameInfo.weaponStates[Weapons.Shurikens].ammo);
 		Assert.NotNull(GameObject.Find("Shuriken_Gfx"));
 		for (int i = 0; i < 2; i++) {
 			Goon(c, 5);
-			Press(KeyCode.Z, 50);
+			Play.Press(KeyCode.Z, 50);
 		}
 		Assert.Equal(10, g.health);
 		Assert.Equal(0, GameInfo.weaponStates[Weapons.Shurikens].ammo);
-		Press(KeyCode.Z);
-		Assert.True(ManagedAudio.GetClip("noAmmo").isRunning);
+		Play.Press(KeyCode.Z);
+		Assert.True(Play.Playing("noAmmo"));
 		Assert.Equal(Weapons.Melee, Active(c));
 		Assert.Equal("weapon_Melee", Icon());
 		Assert.Equal(-1, c.weaponControl.FindIndexOfType(Weapons.Shurikens));
@@ -260,7 +221,7 @@ public class WeaponJobTests : IDisposable {
 		c.weaponControl.PickupWeapon(Weapons.Shurikens);
 		c.weaponControl.GiveAmmo(Weapons.Shurikens, 2);
 		Goon(c, 8);
-		Hold(KeyCode.Z, 200);
+		Play.Hold(KeyCode.Z, 200);
 		Assert.Equal(0, Ammo(c));
 		Assert.Equal(0, GameInfo.weaponStates[Weapons.Shurikens].ammo);
 		Assert.Equal(Weapons.Shurikens, Active(c));
@@ -284,39 +245,39 @@ public class WeaponJobTests : IDisposable {
 		Vector3 point = new Vector3(4, 5, 0);
 		ParticleEmitter fx = RopePoint(point);
 		c.weaponControl.PickupWeapon(Weapons.GrappleGun);
-		Walk(-1, 3);
+		Play.Walk(-1, 3);
 		Engine.Frames(20);
-		Press(KeyCode.Z, 12);
+		Play.Press(KeyCode.Z, 12);
 		Assert.Equal(InitGrapple.State.StartingFailSwing, c.initGrapple.swingState);
 		Engine.Frames(30);
 		Assert.Equal(InitGrapple.State.None, c.initGrapple.swingState);
 		Assert.False(c.control.swingControl);
 		Assert.False(c.grappleControl.active);
 
-		Walk(1, 3);
+		Play.Walk(1, 3);
 		Engine.Frames(20);
-		Press(KeyCode.Z, 30);
+		Play.Press(KeyCode.Z, 30);
 		Assert.Equal(InitGrapple.State.Swinging, c.initGrapple.swingState);
 		Assert.True(c.control.swingControl);
 		Assert.InRange(Vector3.Distance(c.grappleControl.transform.position, point), 0, 0.2f);
 		Assert.False(fx.emit);
-		Hold(KeyCode.RightArrow, 60);
+		Play.Hold(KeyCode.RightArrow, 60);
 		Assert.True(c.control.position.x > point.x);
 		float rope = c.grappleControl.joint.maxDistance;
-		Hold(KeyCode.UpArrow, 20);
+		Play.Hold(KeyCode.UpArrow, 20);
 		Assert.True(c.grappleControl.joint.maxDistance < rope - 1);
 		rope = c.grappleControl.joint.maxDistance;
-		Hold(KeyCode.DownArrow, 20);
+		Play.Hold(KeyCode.DownArrow, 20);
 		Assert.True(c.grappleControl.joint.maxDistance > rope + 1);
-		Press(KeyCode.Z, 60);
+		Play.Press(KeyCode.Z, 60);
 		Assert.Equal(InitGrapple.State.None, c.initGrapple.swingState);
 		Assert.False(c.control.swingControl);
 		Assert.True(fx.emit);
-		Walk(-1, 3);
+		Play.Walk(-1, 3);
 		Engine.Frames(20);
-		Press(KeyCode.Z, 30);
+		Play.Press(KeyCode.Z, 30);
 		Assert.Equal(InitGrapple.State.Swinging, c.initGrapple.swingState);
-		Press(KeyCode.Space, 60);
+		Play.Press(KeyCode.Space, 60);
 		Assert.False(c.control.swingControl);
 	}
 
@@ -326,14 +287,14 @@ public class WeaponJobTests : IDisposable {
 		Char c = Level();
 		RopePoint(new Vector3(4, 5, 0));
 		c.weaponControl.PickupWeapon(Weapons.GrappleGun);
-		Walk(-1, 3);
+		Play.Walk(-1, 3);
 		Engine.Frames(20);
 		new GameObject("Wall", typeof(BoxCollider)).transform.position = c.control.position + new Vector3(-2, 0.6f, 0);
-		Press(KeyCode.Z, 40);
+		Play.Press(KeyCode.Z, 40);
 		Assert.Equal(InitGrapple.State.None, c.initGrapple.swingState);
-		Walk(1, 3);
+		Play.Walk(1, 3);
 		Engine.Frames(20);
-		Press(KeyCode.Z, 25);
+		Play.Press(KeyCode.Z, 25);
 		Assert.Equal(InitGrapple.State.Swinging, c.initGrapple.swingState);
 	}
 
@@ -342,14 +303,11 @@ public class WeaponJobTests : IDisposable {
 	[Fact]
 	public void P13_TheSpecialMovePickupGivesMikesGroundPunch_ItHitsOnce_EvenWhenHit_ThenWeapon0() {
 		Char c = Level();
-		SpecialMovePickup p = Item<SpecialMovePickup>(0);
-		p.mikeWeapon = Weapons.GroundPunch;
-		p.owenWeapon = Weapons.BackFlip;
-		p.amandaWeapon = Weapons.CorkScrew;
+		Play.SpecialMoves(0);
 		Engine.Frames(5);
 		Assert.Equal(Weapons.GroundPunch, Active(c));
 		Goon g = Goon(c, 1.2f);
-		Press(KeyCode.Z, 5);
+		Play.Press(KeyCode.Z, 5);
 		Assert.False(c.controls.allowControls);
 		c.player.DoDamage(new Damage(5, Vector3.zero, true, true, Damage.Type.Other));
 		Engine.Frames(80);
@@ -358,7 +316,7 @@ public class WeaponJobTests : IDisposable {
 		Assert.Equal(Weapons.Melee, Active(c));
 		Assert.Equal(-1, c.weaponControl.FindIndexOfType(Weapons.GroundPunch));
 		Assert.False(GameInfo.weaponStates[Weapons.GroundPunch].pickedUp);
-		Press(KeyCode.Z, 5);
+		Play.Press(KeyCode.Z, 5);
 		Assert.True(c.animation.IsPlaying("punch1"));
 	}
 
@@ -370,7 +328,7 @@ public class WeaponJobTests : IDisposable {
 		Char c = Level(character);
 		c.weaponControl.PickupWeapon(move);
 		Goon g = Goon(c, 1.2f);
-		Press(KeyCode.Z, 80);
+		Play.Press(KeyCode.Z, 80);
 		Assert.Equal(5, g.health);
 		Assert.True(c.controls.allowControls);
 		Assert.Equal(Weapons.Melee, Active(c));
@@ -387,7 +345,7 @@ public class WeaponJobTests : IDisposable {
 		Weapons[] moves = { Weapons.SuperSpeed, Weapons.Invisibility, Weapons.ThrowMode };
 		for (int i = 0; i < 3; i++) {
 			c.weaponControl.PickupWeapon(moves[i]);
-			Press(KeyCode.Z);
+			Play.Press(KeyCode.Z);
 			for (int f = 0; f < 120 && !on[i](); f++) Engine.Frame();
 			start[i] = Time.time;
 			Engine.Frames(2);

@@ -1,84 +1,41 @@
-using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // E6-E8: pickups, hazards and checkpoints, moving platforms, in the example's level with the objects a scene would hold.
-public class WorldJobTests : IDisposable {
-	public void Dispose() {
-		typeof(CharacterSelection).GetProperty("selectedCharacter").SetValue(null, null);
-	}
-
-	// The example's level with its player: the controls overlay closed, the 2 s of spawn invulnerability over.
-	static Char Level() {
-		Engine.Reset();
-		Scenes.Register();
-		Application.LoadLevel("_Init");
-		Engine.Frame();
-		Application.LoadLevel("Level_1");
-		Engine.Frames(60);
-		return Ready();
-	}
-
-	static Char Ready() {
-		GameObject.FindWithTag("Pause").GetComponent<PauseScreen>().HideControls();
-		Engine.Frames(130);
-		return GameObject.FindWithTag("Char").GetComponent<Char>();
-	}
-
-	// A pickup or hazard as a level holds it: a trigger box with a visible mesh, at (x, y).
-	static T Item<T>(float x, float y = 1) where T : Component {
-		GameObject g = new GameObject(typeof(T).Name, typeof(BoxCollider), typeof(MeshRenderer));
-		g.GetComponent<BoxCollider>().isTrigger = true;
-		g.transform.position = new Vector3(x, y, 0);
-		return g.AddComponent<T>();
-	}
-
-	static void Walk(float axis, int frames) {
-		Engine.Axis("Horizontal", axis);
-		Engine.Frames(frames);
-		Engine.Axis("Horizontal", 0);
-	}
-
+public class WorldJobTests {
 	// The clip plays where the object stood (a pickup bobs, so only near its place).
 	static bool PlayingAt(string clip, Vector3 at) {
 		return ManagedAudio.GetClip(clip).sources.Any(s => s != null && s.isPlaying && Vector3.Distance(s.transform.position, at) < 0.5f);
-	}
-
-	// Holds a direction until the condition holds (at most 10 s of frames).
-	static void WalkUntil(float axis, Func<bool> done) {
-		Engine.Axis("Horizontal", axis);
-		for (int i = 0; i < 600 && !done(); i++) Engine.Frame();
-		Engine.Axis("Horizontal", 0);
 	}
 
 	// E6
 
 	[Fact]
 	public void E6_WalkingIntoPickups_AppliesEachOnceWithItsSoundAndEffect_AndEachGoes() {
-		Char c = Level();
-		HealthPickup health = Item<HealthPickup>(-3);
+		Char c = Play.Level();
+		HealthPickup health = Play.Item<HealthPickup>(-3);
 		health.pickupSoundName = "beep";
 		health.effect = Engine.Prefab(new GameObject("Sparkle"));
-		ScorePickup score = Item<ScorePickup>(-5);
+		ScorePickup score = Play.Item<ScorePickup>(-5);
 		score.points = 100;
-		WeaponPickup weapon = Item<WeaponPickup>(-7);
+		WeaponPickup weapon = Play.Item<WeaponPickup>(-7);
 		weapon.weapon = Weapons.Shurikens;
 		weapon.ammo = 5;
-		AmmoPickup ammo = Item<AmmoPickup>(-9);
-		SpecialMovePickup special = Item<SpecialMovePickup>(-11);
+		AmmoPickup ammo = Play.Item<AmmoPickup>(-9);
+		SpecialMovePickup special = Play.Item<SpecialMovePickup>(-11);
 		special.mikeWeapon = Weapons.GroundPunch;
 		Vector3 at = health.transform.position;
 		GameInfo.playerHealth = 50;
 		uint points = Scoring.instance.score;
 
-		Walk(-1, 40);
+		Play.Walk(-1, 40);
 		Assert.Equal(60, GameInfo.playerHealth);
 		Assert.True(PlayingAt("beep", at));
 		Assert.InRange(Vector3.Distance(at, GameObject.Find("Sparkle(Clone)").transform.position), 0, 0.5f);
-		Walk(-1, 120);
-		Walk(1, 140);
+		Play.Walk(-1, 120);
+		Play.Walk(1, 140);
 		Assert.Equal(60, GameInfo.playerHealth);
 		Assert.Equal(points + 100, Scoring.instance.score);
 		Assert.Equal(10, GameInfo.weaponStates[Weapons.Shurikens].ammo);
@@ -88,8 +45,8 @@ public class WorldJobTests : IDisposable {
 
 	[Fact]
 	public void E6_APickupSpinsAndBobsWhileVisible_AndStopsWhenNot() {
-		Level();
-		RotatingPickup p = Item<ScorePickup>(20);
+		Play.Level();
+		RotatingPickup p = Play.Item<ScorePickup>(20);
 		Engine.Frames(30);
 		Quaternion turn = p.transform.rotation;
 		Vector3 pos = p.transform.position;
@@ -114,10 +71,10 @@ public class WorldJobTests : IDisposable {
 
 	[Fact]
 	public void E6_APickupTouchedBeforeTheLevelIsReady_WaitsForIt_ThenAppliesAndGoes() {
-		Level();
+		Play.Level();
 		Loading loading = new GameObject("Loading").AddComponent<Loading>();
 		GameInfo.playerHealth = 50;
-		HealthPickup p = Item<HealthPickup>(0);
+		HealthPickup p = Play.Item<HealthPickup>(0);
 		Engine.Frames(30);
 		Assert.Equal(50, GameInfo.playerHealth);
 		Assert.True(p != null);
@@ -129,24 +86,14 @@ public class WorldJobTests : IDisposable {
 
 	[Fact]
 	public void E6_TheSpecialMovePickupGivesTheChosenCharactersMove() {
-		Engine.Reset();
+		Restart.Game();
 		Scenes.Register();
 		Application.LoadLevel("_SelectionScreen");
 		Engine.Frames(60);
-		foreach (string e in new[] { "LEVEL_1_THUMB", "CHARACTER_3", "SELECTION_START" }) {
-			Rect r = Master2D.Rectangle(e);
-			float x = r.x + r.width / 2, y = Screen.height - (r.y + r.height / 2);
-			Engine.Mouse(x, y, true);
-			Engine.Frame();
-			Engine.Mouse(x, y, false);
-			Engine.Frames(5);
-		}
+		foreach (string e in new[] { "LEVEL_1_THUMB", "CHARACTER_3", "SELECTION_START" }) Play.Click(e);
 		Engine.Frames(90);
-		Char c = Ready();
-		SpecialMovePickup p = Item<SpecialMovePickup>(0);
-		p.mikeWeapon = Weapons.GroundPunch;
-		p.owenWeapon = Weapons.BackFlip;
-		p.amandaWeapon = Weapons.CorkScrew;
+		Char c = Play.Ready();
+		Play.SpecialMoves(0);
 		Engine.Frames(5);
 		Assert.Equal("Amanda(Clone)", c.name);
 		Assert.Equal(Weapons.CorkScrew, c.weaponControl.activeWeapon.name);
@@ -158,26 +105,26 @@ public class WorldJobTests : IDisposable {
 	// The hurt item and the pit rest on the floor: only the player walking in sets them off.
 	[Fact]
 	public void E7_HurtItemDamagesAndPushes_DeathBoxKills_ThePlayerRespawnsAtTheLastSavePoint() {
-		Char c = Level();
-		SavePoint save = Item<SavePoint>(-3);
+		Char c = Play.Level();
+		SavePoint save = Play.Item<SavePoint>(-3);
 		save.oneTime = false;
-		HurtItem hurt = Item<HurtItem>(-8, 0.5f);
+		HurtItem hurt = Play.Item<HurtItem>(-8, 0.5f);
 		hurt.soundEffectLoop = "slide";
 		hurt.hitSoundName = "shock_hit";
 		hurt.oneTime = false;
-		DeathBox pit = Item<DeathBox>(-16, 0.5f);
+		DeathBox pit = Play.Item<DeathBox>(-16, 0.5f);
 		pit.oneTime = false;
 		Engine.Frames(30);
 		Assert.True(PlayingAt("slide", hurt.transform.position));
 		Assert.Equal(100, GameInfo.playerHealth);
 		Assert.True(c.player.alive);
 
-		WalkUntil(-1, () => GameInfo.playerHealth < 100);
+		Play.WalkUntil(-1, () => GameInfo.playerHealth < 100);
 		Assert.Equal(90, GameInfo.playerHealth);
 		Assert.True(PlayingAt("shock_hit", hurt.transform.position));
 		Engine.Frame();
 		Assert.InRange(Mathf.Abs(c.groundControl.velocity.x), 15, 30);
-		WalkUntil(-1, () => c.player.dying);
+		Play.WalkUntil(-1, () => c.player.dying);
 		Assert.True(c.control.position.x < -14);
 		Engine.Frames(60);
 		Assert.Equal(Game.State.Dead, Game.state);
@@ -189,22 +136,22 @@ public class WorldJobTests : IDisposable {
 
 	[Fact]
 	public void E7_HurtItemsLoopStopsWhenItGoesOutOfSight() {
-		Level();
-		HurtItem hurt = Item<HurtItem>(20, 0.5f);
+		Play.Level();
+		HurtItem hurt = Play.Item<HurtItem>(20, 0.5f);
 		hurt.soundEffectLoop = "slide";
 		Engine.Frames(2);
-		Assert.True(ManagedAudio.GetClip("slide").isRunning);
+		Assert.True(Play.Playing("slide"));
 		hurt.renderer.enabled = false;
 		Engine.Frames(2);
-		Assert.False(ManagedAudio.GetClip("slide").isRunning);
+		Assert.False(Play.Playing("slide"));
 	}
 
 	[Fact]
 	public void E7_AiDeathBoxRemovesAGoonThatFallsIn_AndLeavesThePlayerBe() {
-		Char c = Level();
+		Char c = Play.Level();
 		Goon goon = (Goon)UnityEngine.Object.FindObjectOfType(typeof(Goon));
-		Item<AiDeathBox>(30, 0.5f).transform.localScale = new Vector3(4, 1, 4);
-		Item<AiDeathBox>(0, 1);
+		Play.Item<AiDeathBox>(30, 0.5f).transform.localScale = new Vector3(4, 1, 4);
+		Play.Item<AiDeathBox>(0, 1);
 		goon.transform.position = new Vector3(30, 1.5f, 0);
 		Engine.Frames(60);
 		Assert.True(goon == null);
@@ -217,9 +164,9 @@ public class WorldJobTests : IDisposable {
 
 	[Fact]
 	public void E8_AMovingPlatformCarriesAGoon_AndLetsItGoWhenItStepsOff() {
-		Level();
+		Play.Level();
 		Goon goon = (Goon)UnityEngine.Object.FindObjectOfType(typeof(Goon));
-		MovingPlatformParenting platform = Item<MovingPlatformParenting>(30, 0.5f);
+		MovingPlatformParenting platform = Play.Item<MovingPlatformParenting>(30, 0.5f);
 		platform.GetComponent<BoxCollider>().size = new Vector3(4, 1, 4);
 		goon.transform.position = new Vector3(30, 0.1f, 0);
 		for (int i = 0; i < 30; i++) {
