@@ -2,31 +2,15 @@ using UnityEngine;
 using System.Collections;
 
 // Maps the camera image's grays onto a ramp between blackColor and whiteColor, by strength. Draws nothing here.
-public class GrayscaleMapEffect : MonoBehaviour {
+public class GrayscaleMapEffect : CamImageEffect {
 
     public Texture textureRamp;
-    public float strength = 0f;
     public Color whiteColor = Color.white;
     public Color blackColor = Color.black;
-
-    public void FadeStrength(float target, float duration) {
-        StopCoroutine("FadeStrengthTo");
-        StartCoroutine("FadeStrengthTo", new Vector2(target, duration));
-    }
 
     public void FadeColors(Color white, Color black, float duration) {
         StopCoroutine("FadeColorsTo");
         StartCoroutine("FadeColorsTo", new ColorFade(white, black, duration));
-    }
-
-    private IEnumerator FadeStrengthTo(Vector2 fade) {
-        float from = strength;
-        Timer t = new Timer(fade.y, true);
-        while (t) {
-            strength = Mathf.Lerp(from, fade.x, t.progress);
-            yield return null;
-        }
-        strength = fade.x;
     }
 
     private IEnumerator FadeColorsTo(ColorFade fade) {
