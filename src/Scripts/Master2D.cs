@@ -96,6 +96,7 @@ public static class Master2D
 		{
 			Fit(p);
 		}
+		// Fitting the parent moves its child elements along, this one among them.
 		if (e.screenWidth != Screen.width || e.screenHeight != Screen.height)
 		{
 			e.OnResolutionChanged(e.screenWidth, e.screenHeight);
