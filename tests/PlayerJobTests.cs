@@ -55,6 +55,7 @@ public class PlayerJobTests {
 		Assert.Same(cam, GameObject.FindWithTag("CameraControl").GetComponent<CameraControl>().mainScript);
 		Assert.NotNull(HUD.instance);
 		Assert.True(c.player.invunerable);
+		GameObject.FindWithTag("Pause").GetComponent<PauseScreen>().HideControls();
 
 		int toggles = 0;
 		bool shown = c.renderer.enabled;

@@ -125,6 +125,21 @@ public class ScreenJobTests {
 		Assert.False(Play.Drew("Move"));
 	}
 
+	// Played from the first scene: the selection screen hides the controls, the level shows them again.
+	[Fact]
+	public void M6_TheControlsShowAtEachLevelStart_AfterTheMenus() {
+		Start();
+		Application.LoadLevel("_IntroScreen");
+		Engine.Frames(60);
+		Play.Click("INTRO_BUTTON", 60);
+		Assert.False(Play.Drew("Move"));
+		Play.Click("SELECTION_START", 120);
+		Assert.Equal("Level_1", Application.loadedLevelName);
+		Assert.True(Tagged<Controls>("Controls").activated);
+		Assert.True(Play.Drew("Move"));
+		Assert.Equal(0, Time.timeScale);
+	}
+
 	[Fact]
 	public void M7_QuitDialog_ContinueClosesIt_QuitLoadsTheSelectionScreen() {
 		Level();
@@ -193,8 +208,9 @@ public class ScreenJobTests {
 	}
 
 	[Fact]
-	public void M9_Victory_ShowsTheScoreWithTimeBonusAndStats_UnlocksTheNextLevel_MainMenuReturns() {
+	public void M9_Victory_ShowsTheScoreWithTimeBonusAndStats_SubmitsThatTotal_UnlocksTheNextLevel_MainMenuReturns() {
 		Start();
+		Unity3dProxy.gameIdToLoad = "m9-" + Guid.NewGuid();
 		Application.LoadLevel("_SelectionScreen");
 		Engine.Frames(60);
 		Play.Click("SELECTION_START", 120);
@@ -210,6 +226,9 @@ public class ScreenJobTests {
 		Assert.True(Play.Drew("KILLS:"));
 		Assert.True(Play.Drew("TIME:"));
 		Assert.Equal(1, GameSettings.GetGamesForLevel("1"));
+		Play.Click("RESULT_SUBMIT", 120);
+		Rect row = Master2D.Rectangle("LEADERBOARD_TABLE", 3, 0);
+		Assert.Equal("" + Mathf.Floor(1000 + bonus), Engine.drawn.Last(d => d.rect.y == row.y && d.rect.x == row.x).text);
 
 		Play.Click("RESULT_MAIN", 60);
 		Assert.Equal("_SelectionScreen", Application.loadedLevelName);

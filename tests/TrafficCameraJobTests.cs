@@ -234,7 +234,7 @@ public class TrafficCameraJobTests {
 	// C3
 
 	[Fact]
-	public void C3_FixedCamZone_CrossFadesToItsCamera_AndBackInItsFadeOutTime() {
+	public void C3_FixedCamZone_CrossFadesToItsCamera_AndBackInItsFadeOutTime_AndToItAgainOnReentry() {
 		FixedCamPoint point = null;
 		Char c = Level("Level_1", () => {
 			FixedCam cam = new GameObject("FixedCam").AddComponent<FixedCam>();
@@ -255,6 +255,10 @@ public class TrafficCameraJobTests {
 		Engine.Frames((int)(point.fadeOutTime * 60) + 2);
 		Vector3 behind = c.GetComponentInChildren<PlayCam>().transform.position;
 		Near(behind, Cam().position, 0.05f);
+		point.transform.position = new Vector3(5, 1, 0);
+		Engine.Frames((int)(point.fadeInTime * 60) + 2);
+		Assert.True(point.isActive);
+		Near(new Vector3(6, 4, -8), Cam().position, 0.05f);
 	}
 
 	// C4

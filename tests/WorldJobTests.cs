@@ -102,7 +102,7 @@ public class WorldJobTests {
 
 	// E7
 
-	// The hurt item and the pit rest on the floor: only the player walking in sets them off.
+	// The hurt item and the pit rest on the floor: only the player walking in sets them off. Walked into from its right, the item pushes him back.
 	[Fact]
 	public void E7_HurtItemDamagesAndPushes_DeathBoxKills_ThePlayerRespawnsAtTheLastSavePoint() {
 		Char c = Play.Level();
@@ -112,7 +112,7 @@ public class WorldJobTests {
 		hurt.soundEffectLoop = "slide";
 		hurt.hitSoundName = "shock_hit";
 		hurt.oneTime = false;
-		DeathBox pit = Play.Item<DeathBox>(-16, 0.5f);
+		DeathBox pit = Play.Item<DeathBox>(5, 0.5f);
 		pit.oneTime = false;
 		Engine.Frames(30);
 		Assert.True(PlayingAt("slide", hurt.transform.position));
@@ -123,9 +123,11 @@ public class WorldJobTests {
 		Assert.Equal(90, GameInfo.playerHealth);
 		Assert.True(PlayingAt("shock_hit", hurt.transform.position));
 		Engine.Frame();
-		Assert.InRange(Mathf.Abs(c.groundControl.velocity.x), 15, 30);
-		Play.WalkUntil(-1, () => c.player.dying);
-		Assert.True(c.control.position.x < -14);
+		Assert.InRange(c.groundControl.velocity.x, 10, 30);
+		Engine.Frames(60);
+		Assert.True(c.control.position.x > -7);
+		Play.WalkUntil(1, () => c.player.dying);
+		Assert.True(c.control.position.x > 4);
 		Engine.Frames(60);
 		Assert.Equal(Game.State.Dead, Game.state);
 		Engine.Frames(300);

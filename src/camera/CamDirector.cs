@@ -25,6 +25,7 @@ public class CamDirector : MonoBehaviour {
   }
 
   public Coroutine FromFixedCam(float time) {
+    currentFixed = null;
     return control.CrossFade(null,time,2,EasingType.easeInOut);
   }
 

@@ -238,7 +238,7 @@ public class ResultScreen : GUIScreen {
         committing = true;
 
         Highscores scores = GameObject.FindWithTag("Highscores").GetComponent<Highscores>();
-        scores.SubmitScore((int)Scoring.instance.score,0);
+        scores.SubmitScore((int)totalScore,0);
 
         Timer timer = new Timer(Random.Range(0.5f, 1.5f), true);
         while (timer) {

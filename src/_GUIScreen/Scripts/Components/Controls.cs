@@ -145,7 +145,7 @@ public class Controls : Initializer
 
 		ready = true;
 
-		if (showFromStart)
+		if (showFromStart && _hidden)
 			Show();
 
 		_finished = true;

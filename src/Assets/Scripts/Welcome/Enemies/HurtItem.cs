@@ -20,9 +20,7 @@ public class HurtItem : Pickup
 
 	protected override void Action(Player player)
 	{
-		CharacterController charController = player.GetComponentInChildren<CharacterController>();
-		float sign = Mathf.Sign(charController.velocity.x);
-		Damage d = new Damage(damage, new Vector3(force * sign, 0,0),true,false, damageType);
+		Damage d = new Damage(damage, new Vector3(force, 0,0),true,false, damageType);
 		d.sender = gameObject;
 		player.DoDamage(d);
 

@@ -13,4 +13,9 @@ public abstract class Initializer : MonoBehaviour {
 	protected virtual void Awake() {
 		all.Add( this );
 	}
+
+	// Each newly loaded level initialises again every Initializer still alive.
+	void OnLevelWasLoaded( int level ) {
+		started = false;
+	}
 }

@@ -11,7 +11,7 @@ public static class LevelInitialization {
 			yield return null;
 	}
 
-	// Starts every Initializer not started yet; the level is ready once all of them have finished.
+	// Starts every Initializer not started yet in this level; the level is ready once all of them have finished.
 	static bool Ready() {
 		Initializer.all.RemoveAll( i => i == null );
 		bool ready = true;
