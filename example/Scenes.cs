@@ -288,8 +288,8 @@ public static class Scenes {
 		}
 	}
 
-	// In front of the model: the player's model faces its -z (CharControl turns it to look along the old direction), a goon's its +z.
-	static MeleeCollider Melee(GameObject parent, string name, float front = -0.5f) {
+	// In front of the model, which faces its +z.
+	static MeleeCollider Melee(GameObject parent, string name, float front = 0.5f) {
 		GameObject g = Child(parent, name, typeof(BoxCollider), typeof(MeleeCollider));
 		C<BoxCollider>(g).isTrigger = true;
 		g.transform.localPosition = new Vector3(0, 1, front);
@@ -319,7 +319,7 @@ public static class Scenes {
 		GameObject swing = Child(p, "SwingControl", typeof(Rigidbody), typeof(CapsuleCollider), typeof(ConfigurableJoint), typeof(CharSwingControl));
 		swing.tag = "Player";
 		C<CapsuleCollider>(swing).center = Vector3.zero;
-		GameObject gfx = Child(p, "CharGfxBase", typeof(SkinnedMeshRenderer));
+		GameObject gfx = Child(Child(p, "CharGfxBase"), "CharModel", typeof(SkinnedMeshRenderer));
 		gfx.transform.localPosition = new Vector3(0, -1, 0);
 		GameObject shoulder = Child(gfx, "Shoulder");
 		Transform right = Child(gfx, "RightHand").transform, left = Child(gfx, "LeftHand").transform;
@@ -357,6 +357,7 @@ public static class Scenes {
 
 		c.charRenderer = C<SkinnedMeshRenderer>(gfx);
 		c.charRenderer.material = Mat("Character");
+		c.charRenderer.material.SetColor("_Overlay", Color.clear);
 		CharControl control = C<CharControl>(p);
 		control.character = c;
 		control.charModel = gfx;
@@ -364,6 +365,7 @@ public static class Scenes {
 		control._targetBone.localPosition = new Vector3(0, 1.2f, 0);
 		C<CharGroundControl>(ground).character = c;
 		C<CharGroundControl>(ground).acceleration = 7;
+		C<CharGroundControl>(ground).wallStickOffset = 0.2f;
 		C<CharGroundControl>(ground).superSpeedTrail = C<TrailRenderer>(Child(ground, "SuperSpeedTrail", typeof(TrailRenderer)));
 		C<Player>(p).shockEffect = Prefab("ShockEffect", null, typeof(ParticleEmitter));
 		C<CharSwingControl>(swing).character = c;
@@ -412,7 +414,7 @@ public static class Scenes {
 		goon = Prefab("MeleeGoon", "Enemy", typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animation), typeof(SkinnedMeshRenderer),
 			typeof(AnimationProperties), typeof(CharacterHitFlash), typeof(Goon), typeof(EnemyWalker), typeof(GoonAnim), typeof(GoonWeaponControl));
 		C<CapsuleCollider>(goon).center = new Vector3(0, 1, 0);
-		C<Rigidbody>(goon).constraints = RigidbodyConstraints.FreezeRotation;
+		C<Rigidbody>(goon).constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionZ;
 		C<Rigidbody>(goon).drag = 5;
 		Goon g = C<Goon>(goon);
 		g.leftHand = Child(goon, "LeftHand").transform;

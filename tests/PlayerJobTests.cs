@@ -195,14 +195,15 @@ public class PlayerJobTests {
 	// P4
 
 	[Fact]
-	public void P4_Ladder_ClimbsWithUpHoldsStillAndJumpsOffAtTheTop() {
+	public void P4_Ladder_ClimbsWithUpHoldsStillAndJumpsOntoItsLedgeAtTheTop() {
 		Char c = Play.LevelWithoutOverlay();
 		Zone<ClimbPoint>(new Vector3(3, 2, 0), new Vector3(1, 4, 2));
+		Box("Ledge", new Vector3(5.5f, 2, 0), new Vector3(4, 4, 2), false);
 		Engine.Key(KeyCode.RightArrow, true);
 		for (int i = 0; i < 60 && !c.groundControl.isClimbing; i++) Engine.Frame();
 		Engine.Key(KeyCode.RightArrow, false);
 		Assert.True(c.groundControl.isClimbing);
-		Assert.Equal(2.5f, c.control.position.x, 2);
+		Assert.Equal(2.7f, c.control.position.x, 2);
 		Assert.True(c.animation["climb loop"].enabled);
 		float y = c.control.position.y;
 		Play.Hold(KeyCode.UpArrow, 12);
@@ -218,6 +219,10 @@ public class PlayerJobTests {
 		Assert.True(c.control.position.y > 4.2f);
 		Engine.Frames(8);
 		Assert.True(c.control.velocity.y > 5);
+		Engine.Frames(60);
+		Assert.False(c.groundControl.isClimbing);
+		Assert.Equal(5f, c.control.position.y, 2);
+		Assert.True(c.control.position.x > 3.5f);
 	}
 
 	[Fact]
@@ -336,6 +341,9 @@ public class PlayerJobTests {
 		Engine.Frames(3);
 		Assert.True(c.control.velocity.x < -3);
 		Assert.Equal(0.7f, HUD.instance.healthBar.renderer.material.GetFloat("_AlphaCut"), 3);
+		Assert.Equal(1f, c.charRenderer.material.GetColor("_Overlay").a);
+		Engine.Frames(5);
+		Assert.Equal(0f, c.charRenderer.material.GetColor("_Overlay").a);
 	}
 
 	[Fact]

@@ -74,7 +74,13 @@ public class TrafficCameraJobTests {
 		Assert.NotNull(goon);
 		Engine.Frames(60);
 		Assert.Equal(Vector3.right, c.axes.x);
-		goon.DoDamage(new Damage(1000, Vector3.zero, false, false, Damage.Type.Other));
+		// Landed behind the goon: walk at it and punch until it is beaten.
+		Engine.Key(KeyCode.RightArrow, true);
+		for (int i = 0; i < 150 && goon; i++) Key(KeyCode.Z, 5);
+		Engine.Key(KeyCode.RightArrow, false);
+		Assert.True(goon == null);
+		Assert.Equal(1, Scoring.instance.kills);
+		Assert.True(c.player.alive);
 		Engine.Frames(120);
 		Assert.True(waveVehicle.wave == null);
 		Assert.Equal(-4f, ground.position.z, 2);

@@ -367,6 +367,19 @@ public class WeaponJobTests {
 		Assert.Equal(Weapons.Melee, Active(c));
 	}
 
+	// A fist hit in throw mode lifts the goon's lane freeze and sends it flying toward the camera (-z).
+	[Fact]
+	public void P13_AThrowModeHitSendsTheGoonFlyingTowardTheCamera() {
+		Char c = Level();
+		c.weaponControl.PickupWeapon(Weapons.ThrowMode);
+		Play.Press(KeyCode.Z);
+		for (int f = 0; f < 120 && !c.specialMoves.throwModeActive; f++) Engine.Frame();
+		Goon g = Goon(c, 1);
+		Play.Press(KeyCode.Z, 30);
+		Assert.Equal(-10f, g.rigidbody.velocity.z, 3);
+		Assert.True(g.transform.position.z < -3);
+	}
+
 	class Within : System.Collections.Generic.IEqualityComparer<float> {
 		readonly float d;
 		public Within(float d) { this.d = d; }
