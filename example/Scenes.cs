@@ -289,10 +289,10 @@ public static class Scenes {
 	}
 
 	// In front of the model, which faces its +z.
-	static MeleeCollider Melee(GameObject parent, string name, float front = 0.5f) {
+	static MeleeCollider Melee(GameObject parent, string name) {
 		GameObject g = Child(parent, name, typeof(BoxCollider), typeof(MeleeCollider));
 		C<BoxCollider>(g).isTrigger = true;
-		g.transform.localPosition = new Vector3(0, 1, front);
+		g.transform.localPosition = new Vector3(0, 1, 0.5f);
 		return C<MeleeCollider>(g);
 	}
 
@@ -421,10 +421,10 @@ public static class Scenes {
 		g.rightHand = Child(goon, "RightHand").transform;
 		g.leftHand.localPosition = new Vector3(-0.4f, 1.2f, 0);
 		g.rightHand.localPosition = new Vector3(0.4f, 1.2f, 0);
-		g.leftHandCollider = Melee(goon, "LeftHandCollider", 0.5f);
-		g.rightHandCollider = Melee(goon, "RightHandCollider", 0.5f);
-		g.leftFootCollider = Melee(goon, "LeftFootCollider", 0.5f);
-		g.rightFootCollider = Melee(goon, "RightFootCollider", 0.5f);
+		g.leftHandCollider = Melee(goon, "LeftHandCollider");
+		g.rightHandCollider = Melee(goon, "RightHandCollider");
+		g.leftFootCollider = Melee(goon, "LeftFootCollider");
+		g.rightFootCollider = Melee(goon, "RightFootCollider");
 		foreach (MeleeCollider m in new[] { g.leftHandCollider, g.rightHandCollider, g.leftFootCollider, g.rightFootCollider }) m.target = MeleeCollider.Target.Player;
 		g.shurikenGfx = Child(g.rightHand.gameObject, "Shuriken_Gfx", typeof(MeshRenderer));
 		At(Child(goon, "HealthBar", typeof(MeshRenderer)), 0, 2.4f, 0);
