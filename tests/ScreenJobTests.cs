@@ -28,6 +28,12 @@ public class ScreenJobTests {
 
 	static HUDIconButton AV(string id) { return Tagged<AVButtons>("AVButtons").buttons.First(b => b.identifier == id).button; }
 
+	// The score the leaderboard drew last in a row.
+	static string Score(int row) {
+		Rect cell = Master2D.Rectangle("LEADERBOARD_TABLE", 3, row);
+		return Engine.drawn.Last(d => d.rect.y == cell.y && d.rect.x == cell.x).text;
+	}
+
 	static float Grey() { return Tagged<GrayscaleMapEffect>("MainCamera").strength; }
 
 	static DialogPoint Hint(string text, float x) {
@@ -227,8 +233,7 @@ public class ScreenJobTests {
 		Assert.True(Play.Drew("TIME:"));
 		Assert.Equal(1, GameSettings.GetGamesForLevel("1"));
 		Play.Click("RESULT_SUBMIT", 120);
-		Rect row = Master2D.Rectangle("LEADERBOARD_TABLE", 3, 0);
-		Assert.Equal("" + Mathf.Floor(1000 + bonus), Engine.drawn.Last(d => d.rect.y == row.y && d.rect.x == row.x).text);
+		Assert.Equal("" + Mathf.Floor(1000 + bonus), Score(0));
 
 		Play.Click("RESULT_MAIN", 60);
 		Assert.Equal("_SelectionScreen", Application.loadedLevelName);
@@ -258,9 +263,8 @@ public class ScreenJobTests {
 			Play.Click("RESULT_SUBMIT", 120);
 			Assert.True(Play.Drew("SCORE SUBMITTED"));
 		}
-		Rect row = Master2D.Rectangle("LEADERBOARD_TABLE", 3, 0), next = Master2D.Rectangle("LEADERBOARD_TABLE", 3, 1);
-		Assert.Equal("900", Engine.drawn.Last(d => d.rect.y == row.y && d.rect.x == row.x).text);
-		Assert.Equal("300", Engine.drawn.Last(d => d.rect.y == next.y && d.rect.x == next.x).text);
+		Assert.Equal("900", Score(0));
+		Assert.Equal("300", Score(1));
 		Assert.Equal(new[] { 1, 2 }, Tagged<Highscores>("Highscores").results.Select(r => r.rank));
 	}
 
