@@ -131,19 +131,26 @@ public class ScreenJobTests {
 		Assert.False(Play.Drew("Move"));
 	}
 
-	// Played from the first scene: the selection screen hides the controls, the level shows them again.
+	// Played from the first scene: the selection screen hides the controls, the level shows them again, also on the way back.
 	[Fact]
-	public void M6_TheControlsShowAtEachLevelStart_AfterTheMenus() {
+	public void M6_TheControlsShowAtEachLevelStart_AfterTheMenus_AndAfterQuittingToThem() {
 		Start();
 		Application.LoadLevel("_IntroScreen");
 		Engine.Frames(60);
 		Play.Click("INTRO_BUTTON", 60);
 		Assert.False(Play.Drew("Move"));
-		Play.Click("SELECTION_START", 120);
-		Assert.Equal("Level_1", Application.loadedLevelName);
-		Assert.True(Tagged<Controls>("Controls").activated);
-		Assert.True(Play.Drew("Move"));
-		Assert.Equal(0, Time.timeScale);
+		for (int way = 0; way < 2; way++) {
+			Play.Click("SELECTION_START", 120);
+			Assert.Equal("Level_1", Application.loadedLevelName);
+			Assert.True(Tagged<Controls>("Controls").activated);
+			Assert.True(Play.Drew("Move"));
+			Assert.Equal(0, Time.timeScale);
+			Play.Click("PAUSE_CONTINUE", 60);
+			Play.Click("AV_BUTTON_3", 60);
+			Play.Click("DIALOG_QUIT", 120);
+			Assert.Equal("_SelectionScreen", Application.loadedLevelName);
+			Assert.False(Play.Drew("Move"));
+		}
 	}
 
 	[Fact]

@@ -148,6 +148,9 @@ public class Controls : Initializer
 		if (showFromStart && _hidden)
 			Show();
 
+		while (fading)
+			yield return null;
+
 		_finished = true;
 	}
 
