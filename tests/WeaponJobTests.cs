@@ -93,6 +93,22 @@ public class WeaponJobTests {
 		Assert.Equal(Weapons.Melee, Active(c));
 	}
 
+	// Put away and taken again while the same clip (idle) plays, the weapon shows again on the back.
+	[Theory]
+	[InlineData(Weapons.Staff, "Large_staff_Gfx")]
+	[InlineData(Weapons.Nunchucks, "NunchuckGfx")]
+	public void P7_AWeaponShowsAgainWhenReselected(Weapons weapon, string gfx) {
+		Char c = Level();
+		c.weaponControl.PickupWeapon(weapon);
+		Engine.Frames(5);
+		Assert.NotNull(GameObject.Find(gfx));
+		Play.Press(KeyCode.Alpha1);
+		Assert.Null(GameObject.Find(gfx));
+		Play.Press(KeyCode.Alpha2);
+		Assert.Equal(weapon, Active(c));
+		Assert.NotNull(GameObject.Find(gfx));
+	}
+
 	// The weapons a level starts with come from GameInfo, the ammo too, however many levels on.
 	[Fact]
 	public void P7_AmmoIsKeptThroughEveryLevelChange() {

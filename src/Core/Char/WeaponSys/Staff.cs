@@ -108,6 +108,8 @@ public class Staff : CloseRangeWeapon, Weapon {
         }
         lastAnim = currentPlaying;
       }
+      else
+        lastAnim = null;
       yield return null;
     }
   }

@@ -317,6 +317,7 @@ public class Nunchucks : CloseRangeWeapon, Weapon {
 	
 	public void Select() { 
 		selected = true;
+		lastAnim = null;
 		nunchuckGfx.SetActiveRecursively(false);
 		nunchuckStaticGfx.SetActiveRecursively(false);
 	}
