@@ -100,7 +100,7 @@ public class SpecialMoves : MonoBehaviour {
         Material[] mats = character.charRenderer.materials;
         for(int i = 0; i < mats.Length; i++) {
             orgMats.Add(mats[i]);
-            mats[i] = invisibilityMaterial;
+            mats[i] = new Material(invisibilityMaterial);
             mats[i].SetTexture("_BumpMap", orgMats[i].GetTexture("_BumpMap"));
         }
         character.charRenderer.materials = mats;

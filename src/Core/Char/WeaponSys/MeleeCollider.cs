@@ -12,11 +12,11 @@ public class MeleeCollider : MeleeObj {
       switch(target) {
       case Target.Enemy:
         if (t == null || t.tag != "Enemy" || master == null)
-          return;
+          continue;
 
         Enemy enemy = t.GetComponent<Enemy>();
         if (!enemy)
-          return;
+          continue;
 
         master.HitEnemy(enemy, transform.position);
 
@@ -25,7 +25,7 @@ public class MeleeCollider : MeleeObj {
         break;
       case Target.Player:
         if (t.tag != "Character" || master == null)
-          return;
+          continue;
 
         if (!player)
           player = GameObject.FindGameObjectWithTag("Char").GetComponent<Player>();

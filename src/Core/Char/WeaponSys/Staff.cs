@@ -243,7 +243,7 @@ public class Staff : CloseRangeWeapon, Weapon {
         matsList.Add(mats[i]);
         if (!orgsMatsInitialized)
           orgMatsList.Add(renderer.gameObject.name + "_" + i, mats[i]);
-        mats[i] = mat;
+        mats[i] = new Material(mat);
         mats[i].SetTexture("_BumpMap", matsList[i].GetTexture("_BumpMap"));
       }
       renderer.materials = mats;

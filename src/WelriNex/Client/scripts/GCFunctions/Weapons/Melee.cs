@@ -301,6 +301,7 @@ public class Melee : CloseRangeWeapon, Weapon {
         leftHand.gameObject.SetActiveRecursively(false);
         rightHand.gameObject.SetActiveRecursively(false);
         rightFoot.gameObject.SetActiveRecursively(false);
+        leftFoot.gameObject.SetActiveRecursively(false);
     }
 	
 	#endregion
