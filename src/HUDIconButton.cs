@@ -92,8 +92,10 @@ public abstract class HUDIconButton : MonoBehaviour
 		hudIcon.element2DName = element2D;
 		this.element2D = element2D;
 		hudIcon.UpdatePosition();
-		manager.UnsubscribeButton(previousElement2D);
-		manager.SubscribeButton(element2D, mouseOver, clickSound);
+		if(!disabled) {
+			manager.UnsubscribeButton(previousElement2D);
+			manager.SubscribeButton(element2D, mouseOver, clickSound);
+		}
 		
 	}
 	protected virtual void WhileMouseOver() { }	

@@ -94,6 +94,23 @@ public class ScreenJobTests {
 		Assert.Equal(1, AV("close").alpha);
 	}
 
+	// A disabled button moved by the bar stays unclickable; a button shown again is enabled and clicks.
+	[Fact]
+	public void M5_AVBar_ADisabledButtonStaysDisabledWhenMoved_AShownButtonClicks() {
+		Start();
+		Application.LoadLevel("_SelectionScreen");
+		Engine.Frames(60);
+		AVButtons bar = Tagged<AVButtons>("AVButtons");
+		bar.DisableButton("audio");
+		bar.HideButton("fullscreen");
+		Play.Click("AV_BUTTON_0");
+		Assert.Equal(GameSettings.AudioMode.on, GameSettings.audioMode);
+		bar.ShowButton("fullscreen");
+		Assert.False(AV("fullscreen").disabled);
+		Play.Click("AV_BUTTON_1");
+		Assert.True(Screen.fullScreen);
+	}
+
 	[Fact]
 	public void M6_HelpPausesTimeGreysTheScreenAndFadesTheHud_ContinueResumes() {
 		Level();

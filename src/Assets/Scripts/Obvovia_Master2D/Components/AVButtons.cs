@@ -125,7 +125,7 @@ public class AVButtons : MonoBehaviour
 		{
 			Button b = GetButton(identifier);
 			b.button.alpha = 1;
-			b.button.disabled = true;
+			b.button.disabled = false;
 			visibleButtons.Add(identifier);
 			Rearrange();
 		}
