@@ -38,6 +38,10 @@ public class AudioTests {
 		Assert.Equal(1f, boss.volume, 3);
 		Assert.True(boss.isPlaying);
 		Assert.True(theme == null);
+		// The new track fades to the volume asked for.
+		music.CrossFadeMusic("theme", 0.5f, 1f);
+		Engine.Frames(70);
+		Assert.Equal(0.5f, ManagedAudio.GetClip("theme").sources[0].volume, 3);
 	}
 
 	[Fact]

@@ -69,7 +69,7 @@ public class Music : MonoBehaviour {
 		if(newClip != null){
 			newSource = newClip.PlayLooping(gameObject);
 			newSource.volume = Channels.VolumeForClip(newClip, 0);
-			newClip.FadeVolumeFor(newSource, 1, duration);
+			newClip.FadeVolumeFor(newSource, to, duration);
 		}
 
 		yield return new WaitForSeconds(duration);
