@@ -9,7 +9,7 @@ public static class Page {
 	public static void ExternalCall(string function, object[] args) {
 		switch (function) {
 		case "sendInitVariables":
-			Send((string)args[0], (string)args[1], WWW.EscapeURL("gameId=" + gameId + "&userName=" + userName));
+			Send((string)args[0], (string)args[1], "gameId=" + WWW.EscapeURL(gameId) + "&userName=" + WWW.EscapeURL(userName));
 			break;
 		case "Unity3dProxy.doLoadHighScores":
 			Send("Unity3dProxy", "onLoadHighScores", ScoreServer.Top(Convert.ToString(args[0])));

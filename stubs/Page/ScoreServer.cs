@@ -19,12 +19,12 @@ public static class ScoreServer {
 		l.Insert(i < 0 ? l.Count : i, new KeyValuePair<string, int>(name, score));
 	}
 
-	// The ten best, URL-escaped as "count=n&pn0=name&ps0=score&...", the form Highscores parses.
+	// The ten best as "count=n&pn0=name&ps0=score&...", each name URL-escaped, the form Highscores parses.
 	public static string Top(string gameId) {
 		List<KeyValuePair<string, int>> l = Scores(gameId);
 		int n = System.Math.Min(10, l.Count);
 		StringBuilder s = new StringBuilder("count=" + n);
-		for (int i = 0; i < n; i++) s.Append("&pn" + i + "=" + l[i].Key + "&ps" + i + "=" + l[i].Value);
-		return WWW.EscapeURL(s.ToString());
+		for (int i = 0; i < n; i++) s.Append("&pn" + i + "=" + WWW.EscapeURL(l[i].Key) + "&ps" + i + "=" + l[i].Value);
+		return s.ToString();
 	}
 }

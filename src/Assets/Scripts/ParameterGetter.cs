@@ -24,12 +24,11 @@ public class ParameterGetter : MonoBehaviour
 
     public void ReceiveParameters(string query)
     {
-        string decodedQuery = WWW.UnEscapeURL(query);
-        string[] keyValuePairs = decodedQuery.Split('&');
+        string[] keyValuePairs = query.Split('&');
         foreach (string keyValuePair in keyValuePairs)
         {
             string[] keyValue = keyValuePair.Split('=');
-            if (keyValue.Length == 2) _parameters.Add(keyValue[0].Trim(), keyValue[1].Trim());
+            if (keyValue.Length == 2) _parameters[WWW.UnEscapeURL(keyValue[0]).Trim()] = WWW.UnEscapeURL(keyValue[1]).Trim();
         }
         ready = true;
     }

@@ -41,8 +41,8 @@ public class Highscores : MonoBehaviour
         foreach(var pair in pairs)
         {
             var parts = pair.Split('=');
-            var key = parts[0].Trim();
-            var val = parts[1].Trim();
+            var key = WWW.UnEscapeURL(parts[0]).Trim();
+            var val = WWW.UnEscapeURL(parts[1]).Trim();
             returnValue.Add(key, val);
         }
         return returnValue;
@@ -56,7 +56,7 @@ public class Highscores : MonoBehaviour
 
         try
         {
-            Dictionary<string, string> parsed = CreateDictionary(WWW.UnEscapeURL(xml));
+            Dictionary<string, string> parsed = CreateDictionary(xml);
 
             int resultCount = int.Parse(parsed["count"]);
             for(int i = 0; i < resultCount; i++)
