@@ -56,6 +56,7 @@ public class PanManager : MonoBehaviour {
 
   IEnumerator DoPans() {
     panning = true;
+    interupt = false;
     StartCoroutine(CheckInterupt());
     c.camDirector.control.HardCut(camScript, camLayer);
     foreach(var pan in camPans) {

@@ -51,7 +51,7 @@ public class CameraLayer {
 	}
 
 	void ForceTo( CameraScript c ) {
-		if ( current ) {
+		if ( current && current != c ) {
 			current.StopMoving();
 		}
 		if ( crossFadeScript ) {

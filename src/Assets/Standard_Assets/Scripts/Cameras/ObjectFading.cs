@@ -65,13 +65,15 @@ public class ObjectFading : MonoBehaviour {
 			return;
 		}
 		foreach ( Renderer r in c.GetComponentsInChildren<Renderer>() ) {
-			StartCoroutine( Exit(r, 1, .2f ) );
+			StartCoroutine( Exit(r, c, 1, .2f ) );
 		}
 	}
 
-	IEnumerator Exit( Renderer r, float to, float duration ) {
+	IEnumerator Exit( Renderer r, Collider c, float to, float duration ) {
 		yield return StartCoroutine( FadeTo( r, to, duration ) );
-		r.sharedMaterial = materials[r];
+		if ( !occluders.ContainsKey( c ) ) {
+			r.sharedMaterial = materials[r];
+		}
 	}
 
 	IEnumerator FadeTo( Renderer r, float t, float duration ) {

@@ -46,7 +46,6 @@ public class FaderOnGUI : MonoBehaviour {
 	}
 	
 	void OnDisable () {
-		_instance = null;
 		_fading = false;
 		fadeColor.a = 0f;
 		

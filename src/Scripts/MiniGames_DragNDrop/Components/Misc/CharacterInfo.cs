@@ -33,7 +33,7 @@ public class CharacterInfo
     /// </summary>
     public override int GetHashCode()
     {
-        return id ^ name.GetHashCode();
+        return id ^ (name == null ? 0 : name.GetHashCode());
     }
 
     /// <summary>

@@ -82,7 +82,7 @@ public class GUIStyles : MonoBehaviour
 			if (guiStyleDef.identifier == identifier)
 			{
 				if (font != null)
-					guiStyleDef.GUIstyle.font = font;
+					return new GUIStyle(guiStyleDef.GUIstyle) { font = font };
 
 				return guiStyleDef.GUIstyle;
 			}
@@ -91,7 +91,7 @@ public class GUIStyles : MonoBehaviour
 		Debug.Log("GUIStyle with name '" + identifier + "' does not exist!");
 
 		if (font != null)
-			instance.defaultStyle.font = font;
+			return new GUIStyle(instance.defaultStyle) { font = font };
 
 		return instance.defaultStyle;
 	}
