@@ -73,6 +73,20 @@ public class PlayerJobTests {
 		Assert.Equal(70f, GameInfo.playerHealth);
 	}
 
+	[Fact]
+	public void P1_Spawn_ACharMissingItsSceneObjectsWarnsOfEachAndGoesOn() {
+		Char c = Play.LevelWithoutOverlay();
+		c.gameObject.SetActive(false);
+		GameObject.Find("CamControl").SetActive(false);
+		Engine.log.Clear();
+		new GameObject("Bare").AddComponent<Char>();
+		Assert.Contains("Warning: Char: couldn't find 'CamDirector' in any of my children", Engine.log);
+		Assert.Contains("Warning: Char: couldn't find 'Projectiles' in any of my children", Engine.log);
+		foreach (string name in new[] { "GrappleNozzle", "Hook_GFX", "CharGfxBase" })
+			Assert.Contains("Warning: Char: couldn't find '" + name + "' in the scene", Engine.log);
+		Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception"));
+	}
+
 	// P2
 
 	[Fact]

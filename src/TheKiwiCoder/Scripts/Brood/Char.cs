@@ -227,19 +227,24 @@ public class Char : MonoBehaviour
         weaponControl = GetComponentInChildren<CharWeaponControl>();
         if (!weaponControl) LogNullRef(typeof(CharWeaponControl));
 
-        camDirector = GameObject.Find("CamControl").GetComponentInChildren<CamDirector>();
+        GameObject found = GameObject.Find("CamControl");
+        camDirector = found ? found.GetComponentInChildren<CamDirector>() : null;
         if (!camDirector) LogNullRef(typeof(CamDirector));
 
-        projectiles = GameObject.Find("Projectiles").GetComponentInChildren<Projectiles>();
+        found = GameObject.Find("Projectiles");
+        projectiles = found ? found.GetComponentInChildren<Projectiles>() : null;
         if (!projectiles) LogNullRef(typeof(Projectiles));
 
-        grappleNozzle = GameObject.Find("GrappleNozzle").transform;
+        found = GameObject.Find("GrappleNozzle");
+        grappleNozzle = found ? found.transform : null;
         if (!grappleNozzle) LogObjNotFound("GrappleNozzle");
 
-        rightHand = GameObject.Find("RightHand").transform;
+        found = GameObject.Find("RightHand");
+        rightHand = found ? found.transform : null;
         if (!rightHand) LogObjNotFound("RightHand");
 
-        leftHand = GameObject.Find("LeftHand").transform;
+        found = GameObject.Find("LeftHand");
+        leftHand = found ? found.transform : null;
         if (!leftHand) LogObjNotFound("LeftHand");
 
         hookGfx = GameObject.Find("Hook_GFX");
@@ -251,7 +256,7 @@ public class Char : MonoBehaviour
         axes = GetComponentInChildren<MovementAxis>();
         if (!axes) LogNullRef(typeof(MovementAxis));
 
-        InitCam();
+        if (camDirector) InitCam();
     }
 
     void InitCam()
