@@ -323,8 +323,8 @@ public class TrafficCameraJobTests {
 			projector = new GameObject("Projector", typeof(ShadowProjectorDown)).transform;
 			projector.parent = shadow.transform;
 			projector.localPosition = new Vector3(0, 3, 0);
-			GameObject cam = new GameObject("ShadowPass", typeof(Camera), typeof(CharacterShadowHelper));
-			cam.transform.parent = shadow.transform;
+			GameObject cam = new GameObject("ShadowPass", typeof(Camera));
+			new GameObject("Backdrop", typeof(MeshRenderer), typeof(CharacterShadowHelper)).transform.parent = shadow.transform;
 			spy = cam.AddComponent<RenderSpy>();
 			spy.watched = blob;
 		});

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The character's shadow: follows the target and is only drawn between OnPreCull and
-/// OnPostRender, which CharacterShadowHelper calls around the pass it belongs to.
+/// OnPostRender, which CharacterShadowHelper calls around the drawing of the renderer it sits on.
 /// </summary>
 public class CharacterShadow : MonoBehaviour
 {
@@ -12,7 +12,7 @@ public class CharacterShadow : MonoBehaviour
 
   private void Start()
   {
-    renderers = GetComponentsInChildren<Renderer>();
+    renderers = System.Array.FindAll(GetComponentsInChildren<Renderer>(), r => !r.GetComponent<CharacterShadowHelper>());
     SetVisible(false);
   }
 

@@ -22,7 +22,7 @@ public class CharacterShadowHelper : MonoBehaviour
   /// <summary>
   /// Call CharacterShadow.OnPreCull() before this object is drawn
   /// </summary>
-  private void OnPreCull()
+  private void OnWillRenderObject()
   {
     shadow.OnPreCull();
   }
@@ -30,7 +30,7 @@ public class CharacterShadowHelper : MonoBehaviour
   /// <summary>
   /// Call CharacterShadow.OnPostRender() after this object is drawn
   /// </summary>
-  private void OnPostRender()
+  private void OnRenderObject()
   {
     shadow.OnPostRender();
   }

@@ -68,7 +68,12 @@ namespace UnityEngine {
 				if (seen.Add(r)) r.gameObject.SendMessage("OnBecameVisible", null, SendMessageOptions.DontRequireReceiver);
 			foreach (var c in Live<Camera>().Where(c => c.enabled).OrderBy(c => c.depth).ToList()) {
 				Camera.current = c;
-				foreach (var m in new[] { "OnPreCull", "OnPreRender", "OnPostRender" }) c.gameObject.SendMessage(m, null, SendMessageOptions.DontRequireReceiver);
+				c.gameObject.SendMessage("OnPreCull", null, SendMessageOptions.DontRequireReceiver);
+				foreach (var r in Live<Renderer>().Where(r => r.enabled).ToList())
+					foreach (Component b in r.gameObject.comps.ToArray()) if (b is MonoBehaviour mb && mb.started && mb.enabled && !mb.dead) Call(mb, "OnWillRenderObject");
+				c.gameObject.SendMessage("OnPreRender", null, SendMessageOptions.DontRequireReceiver);
+				Each("OnRenderObject");
+				c.gameObject.SendMessage("OnPostRender", null, SendMessageOptions.DontRequireReceiver);
 			}
 			Camera.current = null;
 		}
