@@ -325,7 +325,8 @@ public static class Scenes {
 		Transform right = Child(gfx, "RightHand").transform, left = Child(gfx, "LeftHand").transform;
 		right.localPosition = new Vector3(0.4f, 1.2f, 0);
 		left.localPosition = new Vector3(-0.4f, 1.2f, 0);
-		GameObject nozzle = At(Child(right.gameObject, "GrappleNozzle"), 0.4f, 1.2f, 0.2f);
+		// The gun's muzzle: at the hand's height (the model sits a unit down), in front of it and clear of the swing body.
+		GameObject nozzle = At(Child(right.gameObject, "GrappleNozzle"), 0.4f, 0.2f, 0.7f);
 		GameObject grapple = Child(p, "Grapple", typeof(Rigidbody), typeof(SphereCollider), typeof(SpringJoint), typeof(GrappleControl));
 		C<Rigidbody>(grapple).isKinematic = true;
 		C<SphereCollider>(grapple).isTrigger = true;

@@ -242,6 +242,7 @@ public class WeaponJobTests {
 	[Fact]
 	public void P12_AMissFailsCleanly_TheNextGrappleHooksTheRopePointAhead_Swing_RopeUpAndDown_Release() {
 		Char c = Level();
+		Assert.Equal(c.rightHand.position.y, c.grappleNozzle.position.y, 2);
 		Vector3 point = new Vector3(4, 5, 0);
 		ParticleEmitter fx = RopePoint(point);
 		c.weaponControl.PickupWeapon(Weapons.GrappleGun);
