@@ -21,7 +21,7 @@ public static class Program {
 			if (a.Length == 0) continue;
 			if (a[0].StartsWith("#")) { Console.WriteLine(line); continue; }
 			Console.WriteLine("> " + line.Trim());
-			try { Run(a); } catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+			try { Run(a); } catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException || e is IndexOutOfRangeException) {
 				Console.WriteLine("? " + e.Message + " (commands: key K [n], keys K1+K2 [n], axis NAME V, click X Y, wait N)");
 			}
 			Report();

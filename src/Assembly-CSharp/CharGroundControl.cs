@@ -298,13 +298,13 @@ public class CharGroundControl : MonoBehaviour
         
         force = Vector3.zero;
 	
-        if(charController.collisionFlags == CollisionFlags.Above)
+        if((charController.collisionFlags & CollisionFlags.Above) != 0)
         {
             trans.position = new Vector3(trans.position.x, trans.position.y-0.15f, trans.position.z);
             jumpVelocity = new Vector3(jumpVelocity.x, 0, 0);
         }
 	
-        if(charController.collisionFlags == CollisionFlags.Sides)
+        if((charController.collisionFlags & CollisionFlags.Sides) != 0)
         {
             jumpVelocity = new Vector3(0, jumpVelocity.y, 0);
         }
@@ -394,12 +394,13 @@ public class CharGroundControl : MonoBehaviour
             if(!stickTimer)
             {
                 slideVelocity += Vector3.down * (stickSlideAccelleration * Time.deltaTime);
+                slideVelocity.y = Mathf.Max(slideVelocity.y, -stickMaxSpeed);
                 force += slideVelocity;
             }
 
             force.x = 0;
 
-            if(isGrounded || lowerStickLimit == 0 || trans.position.y < lowerStickLimit)
+            if(isGrounded || trans.position.y < lowerStickLimit)
                 StopSticking();
         }
         else

@@ -62,7 +62,10 @@ public class CharJump : MonoBehaviour
 		character.camDirector.zoomControl.SetZoom(-3.0f, 0.5f);
 
         if(jumping)
+        {
             StopCoroutine("_Jump");
+            StopCoroutine("_AltJump");
+        }
 
         if(Random.Range(0, 3) == 0)
         {
@@ -86,6 +89,7 @@ public class CharJump : MonoBehaviour
         {
             StopCoroutine("_WallJump");
             StopCoroutine("_Jump");
+            StopCoroutine("_AltJump");
         }
 
         return StartCoroutine("_WallJump", horWallJump);
@@ -100,6 +104,7 @@ public class CharJump : MonoBehaviour
         {
             StopCoroutine("_WallJump");
             StopCoroutine("_Jump");
+            StopCoroutine("_AltJump");
         }
         
         return StartCoroutine("_WallJump", velocity);

@@ -30,6 +30,7 @@ public class CharSwingAnim : MonoBehaviour
                 if(state != State.hanging)
                 {
                     state = State.hanging;
+                    StopCoroutine("PlayHangAnim");
                     StartCoroutine("PlayHangAnim");
 
                 }

@@ -101,6 +101,7 @@ public class InitGrapple : MonoBehaviour
             this.c.grappleControl.EnableSpring();
 			rpm.DisablePoint(point);
             this.c.grappleControl.joint.connectedBody = null;
+            this.c.hookGfx.renderer.enabled = true;
             this.c.grappleControl.active = false;
             this.launchFailed = false;
             this.swingState = State.None;
