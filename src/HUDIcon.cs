@@ -11,10 +11,10 @@ public class HUDIcon : MonoBehaviour {
 		public float _left = 0.0f, _bottom = 0.0f, _right = 1.0f, _top = 1.0f;
 
 		public RectangleCutoff(float l, float r, float t, float b) {
-			left = l;
-			right = r;
-			top = t;
-			bottom = b;
+			_left = l;
+			_right = r;
+			_top = t;
+			_bottom = b;
 		}
 
 		public float left {
@@ -125,7 +125,7 @@ public class HUDIcon : MonoBehaviour {
 		add,
 		multiply,
 	}
-	static Dictionary<BlendType, Dictionary<Texture2D,Material>> matSet = new Dictionary<BlendType, Dictionary<Texture2D, Material>>();
+	static Dictionary<string, Dictionary<Texture2D,Material>> matSet = new Dictionary<string, Dictionary<Texture2D, Material>>();
 
 	static Mesh _quad = null;
 	
@@ -301,12 +301,13 @@ public class HUDIcon : MonoBehaviour {
 
 	public static Material GetMaterial(BlendType type, Sorting sorting, Texture2D tex) 
 	{
-		if (!matSet.ContainsKey(type))
-			matSet.Add(type,new Dictionary<Texture2D, Material>());
-		Dictionary<Texture2D, Material> set = matSet[type];
+		string shader = GetShader(type, sorting);
+		if (!matSet.ContainsKey(shader))
+			matSet.Add(shader,new Dictionary<Texture2D, Material>());
+		Dictionary<Texture2D, Material> set = matSet[shader];
 		if (!set.ContainsKey(tex))
 		{
-			Material mat = new Material(GetShader(type, sorting));
+			Material mat = new Material(shader);
 			mat.mainTexture = tex;
 			DontDestroyOnLoad(mat);
 			set.Add(tex,mat);
@@ -370,6 +371,7 @@ public class HUDIcon : MonoBehaviour {
 	void OnDestroy()
 	{
 		HUDIconLayer.Unregister(this);
+		Destroy(mesh);
 	}
 
 	public struct FadeData {
@@ -442,8 +444,8 @@ public class HUDIcon : MonoBehaviour {
 		
 		Camera cam = layer.HUDCamera;
 	
-		Vector3 ur = cam.ScreenToWorldPoint(new Vector3(rect.x + rect.width*cutoffSettings.left, Screen.height-(Screen.height*cutoffSettings.bottom+rect.y), cam.nearClipPlane + 1.1f - depth));
-		Vector3 ll = cam.ScreenToWorldPoint(new Vector3(rect.x + rect.width*cutoffSettings.right, Screen.height-(Screen.height*cutoffSettings.bottom+rect.y+rect.height*cutoffSettings.top), cam.nearClipPlane + 1.1f - depth));
+		Vector3 ur = cam.ScreenToWorldPoint(new Vector3(rect.x + rect.width*cutoffSettings.left, Screen.height-(rect.height*cutoffSettings.bottom+rect.y), cam.nearClipPlane + 1.1f - depth));
+		Vector3 ll = cam.ScreenToWorldPoint(new Vector3(rect.x + rect.width*cutoffSettings.right, Screen.height-(rect.height*cutoffSettings.bottom+rect.y+rect.height*cutoffSettings.top), cam.nearClipPlane + 1.1f - depth));
 
 		Vector3 diff = ll - ur;
 
@@ -455,8 +457,7 @@ public class HUDIcon : MonoBehaviour {
 						Vector3.Project(diff, layer.HUDTransform.up).magnitude * 0.5f*scale
 		);
 		
-		if(cutoffSettings.isAbnormal)
-			SetUV(cutoffSettings, currentFrame);
+		SetUV(cutoffSettings, currentFrame);
 		dirty = false;
 	}
 

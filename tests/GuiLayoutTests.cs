@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// M3, M4, M12: the GUI framework (Master2D, Element2D, ButtonManager, HUDIcon's sprite frames, the camera image effects).
+// M3, M4, M11, M12: the GUI framework (Master2D, Element2D, ButtonManager, HUDIcon, the camera image effects).
 public class GuiLayoutTests {
 	// An element laid out for the 960x600 screen the reset engine has, as a scene authors it.
 	static Element2D El(string id, float x, float y, float w, float h) {
@@ -133,6 +133,39 @@ public class GuiLayoutTests {
 		Assert.Equal(new Vector2(0.75f, 0.5f), seven[2]);
 		Assert.Equal(new Vector2(1f, 0.75f), seven[0]);
 		Assert.Equal(new Vector2(0.75f, 0f), blank[2]);
+	}
+
+	// M11: icons sharing a texture and a blend but not their sorting each render in their own queue.
+	[Fact]
+	public void M11_IconsSharingATexture_KeepTheirOwnSorting() {
+		Restart.Game();
+		Texture2D tex = new Texture2D(4, 4);
+		HUDIcon overlay = new GameObject("Overlay").AddComponent<HUDIcon>(), background = new GameObject("Background").AddComponent<HUDIcon>();
+		background.sorting = HUDIcon.Sorting.background;
+		overlay.texture = background.texture = tex;
+		Assert.NotSame(overlay.renderer.sharedMaterial, background.renderer.sharedMaterial);
+		Assert.Same(HUDIcon.GetMaterial(HUDIcon.BlendType.normal, HUDIcon.Sorting.background, tex), background.renderer.sharedMaterial);
+	}
+
+	// M11: a bottom cutoff moves the icon down by that share of its own height; back at the full rectangle it shows the whole frame.
+	[Fact]
+	public void M11_IconCutoff_GoesByTheIconsHeight_AndUndoes() {
+		Restart.Game();
+		GameObject hud = new GameObject("HUDCamera");
+		Camera cam = hud.AddComponent<Camera>();
+		HUDIcon icon = new GameObject("Bar").AddComponent<HUDIcon>();
+		icon.layer = hud.AddComponent<HUDIconLayer>();
+		icon.texture = new Texture2D(4, 4);
+		icon.rect = new Rect(100, 100, 200, 100);
+		icon.cutoffSettings.bottom = 0.5f;
+		icon.UpdatePosition();
+		// Its top edge 50 px below the rect's (150 from the screen's top), 100 px high: the centre 200 from the top.
+		Vector3 centre = cam.ScreenToWorldPoint(new Vector3(200, Screen.height - 200, cam.nearClipPlane + 1.1f));
+		Assert.True((icon.transform.position - centre).magnitude < 0.001f, icon.transform.position + " is not at " + centre);
+		Assert.Equal(0.5f, icon.GetComponent<MeshFilter>().mesh.uv[2].y);
+		icon.cutoffSettings.bottom = 0;
+		icon.UpdatePosition();
+		Assert.Equal(0f, icon.GetComponent<MeshFilter>().mesh.uv[2].y);
 	}
 
 	// M12: the pause fades grey and vignette in while time stands still.
