@@ -43,7 +43,7 @@ public class TextGenerator : MonoBehaviour
 
         gameObject.AddComponent<GUILayer>();
 
-        RenderTexture texture = new RenderTexture(1024, 128, 16);
+        RenderTexture texture = new RenderTexture(textureWidth, textureHeight, 16);
         cam.targetTexture = texture;
 
         foreground = gameObject.AddComponent<GUIText>();
@@ -90,9 +90,12 @@ public class TextGenerator : MonoBehaviour
 	
 	public Texture2D GetText(string text, Font font, int fontSize, Color foregroundColor, Color backgroundColor, params Vector2[] offsets)
     {
-        if (!textures.ContainsKey(text))
-            textures.Add(text, CreateText(text, font, fontSize, foregroundColor, backgroundColor, offsets));
-        return textures[text];
+        string key = text + "|" + font + "|" + fontSize + "|" + foregroundColor + "|" + backgroundColor;
+        foreach (Vector2 o in offsets)
+            key += "|" + o;
+        if (!textures.ContainsKey(key))
+            textures.Add(key, CreateText(text, font, fontSize, foregroundColor, backgroundColor, offsets));
+        return textures[key];
     }
 
     Rect Ceil(Rect c)
@@ -114,7 +117,7 @@ public class TextGenerator : MonoBehaviour
         foreach (Vector2 o in offsets)
         {
             minOffsets.x = Mathf.Min(minOffsets.x, o.x);
-            minOffsets.y = -Mathf.Min(minOffsets.y, o.y);
+            minOffsets.y = Mathf.Max(minOffsets.y, o.y); // the text hangs from the top edge: nothing may rise above it
         }
 
 		foreground.material.color = foregroundColor;
@@ -139,7 +142,7 @@ public class TextGenerator : MonoBehaviour
         Rect r = foreground.GetScreenRect(cam);
         r = Ceil(r);
 
-        for (int i = 0; i < offsets.Length; ++i)
+        for (int i = 0; i < offsets.Length && i < dropshadows.Length; ++i)
         {
             r = r.Merge(dropshadows[i].GetScreenRect(cam));
             r = Ceil(r);
@@ -157,7 +160,7 @@ public class TextGenerator : MonoBehaviour
             Application.platform == RuntimePlatform.OSXWebPlayer)
             r.y = RenderTexture.active.height - r.height;
         else
-            r = new Rect(0, 0, RenderTexture.active.width, RenderTexture.active.height);
+            r.y = 0;
 
         r.width += 1;//it seemed to lose 1 pixel otherwise 
         retVal.ReadPixels(r, 0, 0, false);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// M3, M4, M11, M12: the GUI framework (Master2D, Element2D, ButtonManager, HUDIcon, the camera image effects).
+// M3, M4, M11, M12: the GUI framework (Master2D, Element2D, ButtonManager, HUDIcon, TextGenerator, the camera image effects).
 public class GuiLayoutTests {
 	// An element laid out for the 960x600 screen the reset engine has, as a scene authors it.
 	static Element2D El(string id, float x, float y, float w, float h) {
@@ -166,6 +166,40 @@ public class GuiLayoutTests {
 		icon.cutoffSettings.bottom = 0;
 		icon.UpdatePosition();
 		Assert.Equal(0f, icon.GetComponent<MeshFilter>().mesh.uv[2].y);
+	}
+
+	static TextGenerator TextGen(int dropShadowCount) {
+		GameObject g = new GameObject("TextGenerator");
+		g.SetActive(false);
+		TextGenerator tg = g.AddComponent<TextGenerator>();
+		tg.font = new Font("commerce");
+		tg.offsets = new Vector2[0];
+		tg.dropShadowCount = dropShadowCount;
+		g.SetActive(true);
+		return tg;
+	}
+
+	// M11: the HUD's titles: a texture for each look of a text (size, colours), read from the text's part of the render texture.
+	[Fact]
+	public void M11_TextGenerator_MakesATextureForEachLook() {
+		Restart.Game();
+		TextGenerator tg = TextGen(8);
+		Texture2D small = tg.GetText("Score", 22);
+		Assert.Same(small, tg.GetText("Score", 22));
+		Assert.True(tg.GetText("Score", 44).height > small.height);
+		Assert.NotSame(small, tg.GetText("Score", 22, Color.red));
+		Assert.DoesNotContain(Engine.log, l => l.StartsWith("Error"));
+	}
+
+	// M11: the shadows hang right and below the text, which stays at the top left; offsets beyond the shadows there are go unused.
+	[Fact]
+	public void M11_TextGenerator_ShadowOffsets_KeepTheTextAtTheTopLeft() {
+		Restart.Game();
+		TextGenerator tg = TextGen(2);
+		Assert.NotNull(tg.GetText("Weapon", 22, new Vector2(2, -2), new Vector2(3, -3), new Vector2(4, -4)));
+		Assert.Equal(Vector2.zero, tg.GetComponent<GUIText>().pixelOffset);
+		Assert.Equal(new Vector2(2, -2), tg.transform.GetChild(0).GetComponent<GUIText>().pixelOffset);
+		Assert.Equal(new Vector2(3, -3), tg.transform.GetChild(1).GetComponent<GUIText>().pixelOffset);
 	}
 
 	// M12: the pause fades grey and vignette in while time stands still.

@@ -18,7 +18,12 @@ namespace UnityEngine {
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		// As Unity: a source rect reaching past the active render target (or the screen) is an error.
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) {
+			Texture t = RenderTexture.active;
+			if (source.xMin < 0 || source.yMin < 0 || source.xMax > (t != null ? t.width : Screen.width) || source.yMax > (t != null ? t.height : Screen.height))
+				Debug.LogError("Trying to read pixel out of bounds");
+		}
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 	}
