@@ -326,4 +326,25 @@ public class EnemyJobTests {
 		Engine.Frames(60);
 		Assert.True(fading == null);
 	}
+
+	[Fact]
+	public void E5_ARatWhoseChargeEndsAtThePlayer_StopsItsAttack_AndDoesNotBiteWhileItStands() {
+		GameObject ragdoll = null;
+		Char c = Level(() => {
+			RatWave w = Rats(14, 1, out ragdoll);
+			RatTravelRange a = w.rangeA;
+			w.rangeA = w.rangeB;
+			w.rangeB = a;
+		});
+		Rat rat = (Rat)Object.FindObjectOfType(typeof(Rat));
+		Walk(c, 11f);
+		for (int i = 0; i < 300 && rat.transform.forward.x < 0; i++) Engine.Frame();
+		Assert.True(rat.transform.forward.x > 0);
+		Assert.InRange(c.control.position.x - rat.transform.position.x, 0, 1);
+		float health = GameInfo.playerHealth;
+		int stood = 0;
+		for (; stood < 200 && Mathf.Approximately(rat.transform.position.x, 12); stood++) Engine.Frame();
+		Assert.InRange(stood, 30, 199);
+		Assert.Equal(health, GameInfo.playerHealth);
+	}
 }

@@ -165,6 +165,11 @@ public class Rat : Enemy
 			yield return null;
 		}
 		
+		if(attacking)
+		{
+			CeaseAttack();
+		}
+		
 		Vector3 mypos = targetPosition;
 		mypos.y = trans.position.y;
 		trans.position = mypos;
