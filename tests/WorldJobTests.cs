@@ -184,4 +184,23 @@ public class WorldJobTests {
 		Engine.Frame();
 		Assert.InRange(goon.transform.position.x, 39.8f, 40.2f);
 	}
+
+	[Fact]
+	public void E8_AMovingPlatformCarriesADestructable_AndLetsItGoWhenItLeaves() {
+		Play.Level();
+		MovingPlatformParenting platform = Play.Item<MovingPlatformParenting>(30, 0.5f);
+		platform.GetComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+		GameObject crate = new GameObject("Crate", typeof(BoxCollider), typeof(Rigidbody));
+		crate.tag = "Destructable";
+		crate.GetComponent<Rigidbody>().isKinematic = true;
+		crate.transform.position = new Vector3(30, 1, 0);
+		Engine.Frame();
+		Assert.Same(platform.transform, crate.transform.parent);
+		crate.transform.position = new Vector3(40, 1, 0);
+		Engine.Frame();
+		Assert.Null(crate.transform.parent);
+		platform.transform.position += new Vector3(1, 0, 0);
+		Engine.Frame();
+		Assert.Equal(40, crate.transform.position.x, 3);
+	}
 }

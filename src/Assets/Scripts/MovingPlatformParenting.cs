@@ -61,7 +61,7 @@ public class MovingPlatformParenting : MonoBehaviour {
 	}
 	
 	private void OnTriggerExit(Collider other){
-		if(other.tag == "Enemy"){
+		if(IsParentTag(other.tag)){
 			Exit(other.transform);
 		}
 	}
