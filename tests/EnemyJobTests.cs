@@ -92,6 +92,21 @@ public class EnemyJobTests {
 		Assert.True(g.weaponControl.attacking);
 	}
 
+	[Fact]
+	public void E1_AGoonRestartedDuringAForcedClip_AnimatesAgain_AndTakesTheNextForcedClip() {
+		Level();
+		Goon g = Goons().Single();
+		g.animControl.ForceAnim("fall down", 0.1f, 0.1f);
+		Engine.Frames(10);
+		g.Restart();
+		Engine.Frames(30);
+		Assert.False(g.anim.IsPlaying("fall down"));
+		Assert.Contains(new[] { "idle", "walk", "run" }, g.anim.IsPlaying);
+		g.animControl.ForceAnim("fall down", 0.1f, 0.1f);
+		Engine.Frame();
+		Assert.True(g.anim.IsPlaying("fall down"));
+	}
+
 	// E2 Goons take damage and die
 
 	[Fact]

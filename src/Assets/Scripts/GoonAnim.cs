@@ -30,6 +30,7 @@ public class GoonAnim : MonoBehaviour {
 	public void Restart(){
 		falling = false;
 		blocking = false;
+		forcingAnim = false;
 		goon.anim.Stop();
 		StopAllCoroutines();
 		StartCoroutine(Start());
