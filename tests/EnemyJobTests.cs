@@ -67,6 +67,21 @@ public class EnemyJobTests {
 	}
 
 	[Fact]
+	public void E1_AGoonSeeksAndAttacksAPlayerWithNoWeaponSelected() {
+		Char c = Level();
+		Goon g = Goons().Single();
+		// No weapon selected, as before the player's weapon control has started.
+		typeof(CharWeaponControl).GetProperty("activeWeapon").SetValue(c.weaponControl, null);
+		Walk(c, 9.4f);
+		bool attacked = false;
+		for (int i = 0; i < 240 && !attacked; i++) {
+			Engine.Frame();
+			attacked = g.weaponControl.attacking;
+		}
+		Assert.True(attacked);
+	}
+
+	[Fact]
 	public void E1_AWanderingGoonThatMeetsAWallTurnsBackToItsOtherPoint() {
 		Level();
 		GameObject wall = new GameObject("Wall", typeof(BoxCollider));

@@ -488,7 +488,7 @@ public class Goon : Enemy
 	private float idleTime = 0;
 	
 	private bool isPlayerDangerous(){
-		if(player.weaponControl.activeWeapon.active){
+		if(player.weaponControl.activeWeapon != null && player.weaponControl.activeWeapon.active){
 			if(player.weaponControl.activeWeapon.weaponType == WeaponType.LongRange || 
 				player.weaponControl.activeWeapon.weaponType == WeaponType.CloseRange &&
 				Vector3.Distance(player.control.position, transform.position) < 1.5f &&
