@@ -17,6 +17,7 @@ public class GoonAnim : MonoBehaviour {
 	private bool blocking = false;
 	private float cachedRunSpeed;
 	private float cachedWalkSpeed;
+	private float idleSpeedOffset;
 	private bool forcingAnim = false;
 	private float minWalkSpeed = 0.85f;
 	private float minRunSpeed = 3f;
@@ -47,10 +48,12 @@ public class GoonAnim : MonoBehaviour {
 	}
 	
 	IEnumerator Start () {
-		goon.anim[anim_idle].normalizedSpeed += UnityEngine.Random.Range(-.2f, .2f);
+		goon.anim[anim_idle].normalizedSpeed -= idleSpeedOffset;
+		idleSpeedOffset = UnityEngine.Random.Range(-.2f, .2f);
+		goon.anim[anim_idle].normalizedSpeed += idleSpeedOffset;
 		
-		cachedRunSpeed = goon.anim[anim_run].speed;
-		cachedWalkSpeed = goon.anim[anim_walk].speed;
+		cachedRunSpeed = Mathf.Abs(goon.anim[anim_run].speed);
+		cachedWalkSpeed = Mathf.Abs(goon.anim[anim_walk].speed);
 		
 		while(goon.anim != null){
 			
