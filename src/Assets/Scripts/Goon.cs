@@ -127,6 +127,7 @@ public class Goon : Enemy
 	{
 		player = GameObject.FindGameObjectWithTag("Char").GetComponent<Char>();
 		healthBar = Utils.Find(gameObject, "HealthBar");
+		healthUpdate -= UpdateHealthBar;
 		if(healthBar != null)
 			healthUpdate += UpdateHealthBar;
 		
