@@ -235,9 +235,9 @@ public class Wave : MonoBehaviour
     Goon closestGoon = null;
     foreach (Goon g in goons)
     {
-      if ((g.dead || g.id == goon.id || goon.walker.dir.x > 0)
+      if (g.dead || g.id == goon.id || (goon.walker.dir.x > 0
             ? g.transform.position.x < goon.transform.position.x
-            : g.transform.position.x > goon.transform.position.x)
+            : g.transform.position.x > goon.transform.position.x))
         continue;
 
       if (closestGoon == null && g.id != goon.id)
