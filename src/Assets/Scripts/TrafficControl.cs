@@ -5,6 +5,7 @@ using System.Collections.Generic;
 public class TrafficControl : MonoBehaviour {
 
 	private enum Mode {
+		NONE,
 		WAVE_MODE,
 		JUMP_MODE,
 	}
