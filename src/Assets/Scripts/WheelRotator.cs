@@ -86,9 +86,12 @@ public class WheelRotator : MonoBehaviour {
 			StartCoroutine(DisableRenOnDist());
 		}
 
+		lastPos = transform.position;
+
 		while(true){
 
 			if(!rotateWhenOffScreen && !renderer.isVisible || hidden){
+				lastPos = transform.position;
 				yield return null;
 				continue;
 			}
