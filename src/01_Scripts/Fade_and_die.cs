@@ -22,6 +22,7 @@ public class FadeOutAndDie : MonoBehaviour {
 			yield return null;
 		}
 		rennie.material.SetColor("_Color", new Color(1,1,1,0));		
+		Destroy(rennie.material);
 		Utils.SafeDestroy(gameObject);
 	}
 }
