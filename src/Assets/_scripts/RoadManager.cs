@@ -173,6 +173,6 @@ public class RoadManager : MonoBehaviour {
             }
         }
 
-        return Vector3.Distance(near, point) > distBetween;
+        return points.Length == 0 || Vector3.Distance(near, point) > distBetween;
     }
 }
