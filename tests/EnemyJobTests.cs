@@ -67,6 +67,21 @@ public class EnemyJobTests {
 	}
 
 	[Fact]
+	public void E1_AGoonSeeksAndAttacksAPlayerWithNoWeaponSelected() {
+		Char c = Level();
+		Goon g = Goons().Single();
+		// No weapon selected, as before the player's weapon control has started.
+		typeof(CharWeaponControl).GetProperty("activeWeapon").SetValue(c.weaponControl, null);
+		Walk(c, 9.4f);
+		bool attacked = false;
+		for (int i = 0; i < 240 && !attacked; i++) {
+			Engine.Frame();
+			attacked = g.weaponControl.attacking;
+		}
+		Assert.True(attacked);
+	}
+
+	[Fact]
 	public void E1_AWanderingGoonThatMeetsAWallTurnsBackToItsOtherPoint() {
 		Level();
 		GameObject wall = new GameObject("Wall", typeof(BoxCollider));
@@ -90,6 +105,21 @@ public class EnemyJobTests {
 		c.groundControl.transform.position -= Vector3.up * 0.6f;
 		g.weaponControl.Attack();
 		Assert.True(g.weaponControl.attacking);
+	}
+
+	[Fact]
+	public void E1_AGoonRestartedDuringAForcedClip_AnimatesAgain_AndTakesTheNextForcedClip() {
+		Level();
+		Goon g = Goons().Single();
+		g.animControl.ForceAnim("fall down", 0.1f, 0.1f);
+		Engine.Frames(10);
+		g.Restart();
+		Engine.Frames(30);
+		Assert.False(g.anim.IsPlaying("fall down"));
+		Assert.Contains(new[] { "idle", "walk", "run" }, g.anim.IsPlaying);
+		g.animControl.ForceAnim("fall down", 0.1f, 0.1f);
+		Engine.Frame();
+		Assert.True(g.anim.IsPlaying("fall down"));
 	}
 
 	// E2 Goons take damage and die
@@ -325,5 +355,26 @@ public class EnemyJobTests {
 		Assert.InRange(fading.renderer.material.GetColor("_Color").a, 0.01f, 0.99f);
 		Engine.Frames(60);
 		Assert.True(fading == null);
+	}
+
+	[Fact]
+	public void E5_ARatWhoseChargeEndsAtThePlayer_StopsItsAttack_AndDoesNotBiteWhileItStands() {
+		GameObject ragdoll = null;
+		Char c = Level(() => {
+			RatWave w = Rats(14, 1, out ragdoll);
+			RatTravelRange a = w.rangeA;
+			w.rangeA = w.rangeB;
+			w.rangeB = a;
+		});
+		Rat rat = (Rat)Object.FindObjectOfType(typeof(Rat));
+		Walk(c, 11f);
+		for (int i = 0; i < 300 && rat.transform.forward.x < 0; i++) Engine.Frame();
+		Assert.True(rat.transform.forward.x > 0);
+		Assert.InRange(c.control.position.x - rat.transform.position.x, 0, 1);
+		float health = GameInfo.playerHealth;
+		int stood = 0;
+		for (; stood < 200 && Mathf.Approximately(rat.transform.position.x, 12); stood++) Engine.Frame();
+		Assert.InRange(stood, 30, 199);
+		Assert.Equal(health, GameInfo.playerHealth);
 	}
 }

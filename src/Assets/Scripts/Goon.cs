@@ -127,6 +127,7 @@ public class Goon : Enemy
 	{
 		player = GameObject.FindGameObjectWithTag("Char").GetComponent<Char>();
 		healthBar = Utils.Find(gameObject, "HealthBar");
+		healthUpdate -= UpdateHealthBar;
 		if(healthBar != null)
 			healthUpdate += UpdateHealthBar;
 		
@@ -488,7 +489,7 @@ public class Goon : Enemy
 	private float idleTime = 0;
 	
 	private bool isPlayerDangerous(){
-		if(player.weaponControl.activeWeapon.active){
+		if(player.weaponControl.activeWeapon != null && player.weaponControl.activeWeapon.active){
 			if(player.weaponControl.activeWeapon.weaponType == WeaponType.LongRange || 
 				player.weaponControl.activeWeapon.weaponType == WeaponType.CloseRange &&
 				Vector3.Distance(player.control.position, transform.position) < 1.5f &&
