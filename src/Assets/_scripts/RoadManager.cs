@@ -62,10 +62,10 @@ public class RoadManager : MonoBehaviour {
                 segment.UpdateSegment();
             }
 
-            int deleted = 0;
-            while (deleted < segmentsToBeAdded) {
+            int added = 0;
+            while (added < segmentsToBeAdded) {
                 AddSegment();
-                deleted++;
+                added++;
             }
             segmentsToBeAdded = 0;
             yield return null;
@@ -142,8 +142,8 @@ public class RoadManager : MonoBehaviour {
 		GameObject c_go = (GameObject)Instantiate(car, location, car.transform.rotation);
 		c_go.transform.parent = transform;
 		
-		OpposingTraffic c = c_go.AddComponent<OpposingTraffic>();
-		c.Initialize(this, speed);
+		OpposingTraffic traffic = c_go.AddComponent<OpposingTraffic>();
+		traffic.Initialize(this, speed);
 	}
 
 	private Vector3 FindValidPoint (List<Vector3> otherCars, float offsetZ) {
