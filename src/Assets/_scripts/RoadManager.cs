@@ -86,8 +86,7 @@ public class RoadManager : MonoBehaviour {
     }
 
     private GameObject RandomSegment() {
-        GameObject segPrefab = roadSegments[Random.Range(0, roadSegments.Length)];
-        return segPrefab;
+        return roadSegments[Random.Range(0, roadSegments.Length)];
     }
 
     public void RemoveSegment(RoadSegment rs) {
