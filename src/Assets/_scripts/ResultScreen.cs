@@ -97,8 +97,8 @@ public class ResultScreen : GUIScreen {
         GameObject hud = GameObject.FindWithTag("HUD");
         hud.GetComponentInChildren<HUD>().Fade(0f, fadeDuration);
         
-        CamShaderSettings piet = (Game.state == Game.State.GameOver) ? deadSettings : winSettings;
-        StartCoroutine("FadeScreenColor", piet);
+        CamShaderSettings settings = (Game.state == Game.State.GameOver) ? deadSettings : winSettings;
+        StartCoroutine("FadeScreenColor", settings);
 
         Timer timer = new Timer(3f, true);
         yield return FadeIn();
