@@ -263,7 +263,6 @@ public class ResultScreen : GUIScreen {
         int minutes = Mathf.FloorToInt((time % 3600f) / 60);
         int seconds = Mathf.FloorToInt(time % 60);
 
-        string resultTime = (hours > 0) ? hours.ToString() + ":" + minutes.ToString("00") + ":" + seconds.ToString("00") : minutes.ToString() + ":" + seconds.ToString("00");
-        return resultTime;
+        return (hours > 0) ? hours.ToString() + ":" + minutes.ToString("00") + ":" + seconds.ToString("00") : minutes.ToString() + ":" + seconds.ToString("00");
     }
 }
