@@ -17,14 +17,14 @@ public class CameraLayer {
 		layerNumber = number;
 	}
 
-	public Coroutine CrossFade( CameraScript r, float duration, EasingType t ) {
-		return coroutineRunner.StartCoroutine( CrossFadeImpl( r, duration, t ) );
+	public Coroutine CrossFade( CameraScript script, float duration, EasingType easing ) {
+		return coroutineRunner.StartCoroutine( CrossFadeImpl( script, duration, easing ) );
 	}
 
 	public bool fading = false;
-	IEnumerator CrossFadeImpl( CameraScript r, float duration, EasingType t ) {
-		if ( r ) {
-			r.StartMoving();
+	IEnumerator CrossFadeImpl( CameraScript script, float duration, EasingType easing ) {
+		if ( script ) {
+			script.StartMoving();
 		}
 
 		//Wait until done our current crossfade
@@ -32,13 +32,13 @@ public class CameraLayer {
 			yield return null;
 		}
 
-		if ( current == null && r != null ) {
-			current = r;
+		if ( current == null && script != null ) {
+			current = script;
 			yield return coroutineRunner.StartCoroutine( FadeLayer(1f, duration) );
-		} else if ( current != null && r == null ) {
+		} else if ( current != null && script == null ) {
 			yield return coroutineRunner.StartCoroutine( FadeLayer(0f, duration) );
 		} else {
-			yield return coroutineRunner.StartCoroutine( CrossFadeScript(r, duration, t) );
+			yield return coroutineRunner.StartCoroutine( CrossFadeScript(script, duration, easing) );
 		}
 	}
 
