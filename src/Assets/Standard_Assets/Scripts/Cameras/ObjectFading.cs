@@ -76,18 +76,18 @@ public class ObjectFading : MonoBehaviour {
 		}
 	}
 
-	IEnumerator FadeTo( Renderer r, float t, float duration ) {
+	IEnumerator FadeTo( Renderer r, float to, float duration ) {
 		Timer timer = new Timer( duration );
 
 		Color c = r.material.color;
 		float src = c.a;
 		while ( timer ) {
-			c.a = Mathf.Lerp( src, t, timer.progress );
+			c.a = Mathf.Lerp( src, to, timer.progress );
 			r.material.color = c;
 			yield return null;
 		}
 
-		c.a = t;
+		c.a = to;
 		r.material.color = c;
 	}
 }
