@@ -69,8 +69,8 @@ public class Aspect {
 			mult.x = Mathf.Pow( 1f + this.aspect.scalePercentage, Mathf.Log( ( newContext.width / oldContext.width ), 2f ) ) * (scaleWithDPI ? this.aspect.dpiFactor : 1f);
 			break;
 		case AspectType.scaleSmart:
-			float aspect2 = newContext.width / newContext.height;
-			if ( aspect2 < aspect ) {
+			float newContextAspect = newContext.width / newContext.height;
+			if ( newContextAspect < aspect ) {
 				mult.y = Mathf.Pow( 1f + this.aspect.scalePercentage, Mathf.Log( ( newContext.height / oldContext.height ), 2f ) ) * (scaleWithDPI ? this.aspect.dpiFactor : 1f);
 				mult.x = (oldPixelRect.height * mult.y * aspect) / oldPixelRect.width;					
 			} else {
