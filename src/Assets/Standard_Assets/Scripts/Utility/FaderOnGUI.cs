@@ -9,7 +9,7 @@ public class FaderOnGUI : MonoBehaviour {
 	private static bool _fading = false;
 	private static Color fadeColor = Color.black;
 	
-	private static Texture2D _black;
+	private static Texture2D _white;
 	
 	public static FaderOnGUI instance 
 	{
@@ -22,16 +22,16 @@ public class FaderOnGUI : MonoBehaviour {
 		}
 	}
 	
-	public static Texture black { 
+	public static Texture white { 
 		get {
-			if ( _black == null ) {
-				_black = new Texture2D(2,2);
+			if ( _white == null ) {
+				_white = new Texture2D(2,2);
 				
 				Color[] c = new Color[]{ Color.white, Color.white, Color.white, Color.white };
-				_black.SetPixels( c );
-				_black.Apply( false );
+				_white.SetPixels( c );
+				_white.Apply( false );
 			}
-			return _black;
+			return _white;
 		}
 	}
 	
@@ -60,7 +60,7 @@ public class FaderOnGUI : MonoBehaviour {
 			GUI.depth = fadeDepth;
 			GUI.color = fadeColor;
 			
-			GUI.DrawTexture( new Rect( -10, -10, Screen.width + 20, Screen.height + 20 ), black );
+			GUI.DrawTexture( new Rect( -10, -10, Screen.width + 20, Screen.height + 20 ), white );
 			GUI.matrix = mat;
 		}
 	}
