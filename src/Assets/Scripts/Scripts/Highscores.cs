@@ -12,13 +12,13 @@ public class Highscores : MonoBehaviour
     public void OnHighscoresRetrieved(string data)
     {
         leaderBoardStatusText = "HIGHSCORE LIST CALLBACK - message - '" + data + "'";
-        UploadScores(data);
+        ParseScores(data);
     }
 
     public void OnHighscoreSubmitted(string data)
     {
         submitStatusText = "HIGHSCORE SUBMISSION CALLBACK - message = '" + data + "'";
-        UploadScores(data);
+        ParseScores(data);
     }
 
     public bool loadHighscoresOnStart;
@@ -50,13 +50,13 @@ public class Highscores : MonoBehaviour
 
     public List<Result> results = new List<Result>();
 
-    private void UploadScores(string xml)
+    private void ParseScores(string data)
     {
         results = new List<Result>(10);
 
         try
         {
-            Dictionary<string, string> parsed = CreateDictionary(xml);
+            Dictionary<string, string> parsed = CreateDictionary(data);
 
             int resultCount = int.Parse(parsed["count"]);
             for(int i = 0; i < resultCount; i++)
