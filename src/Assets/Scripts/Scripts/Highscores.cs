@@ -112,14 +112,14 @@ public class Highscores : MonoBehaviour
         {
         }
         
-        public Result(Dictionary<string, string> d, int count)
+        public Result(Dictionary<string, string> d, int index)
         {
-            string nameKey = "pn" + count;
-            string scoreKey = "ps" + count;
+            string nameKey = "pn" + index;
+            string scoreKey = "ps" + index;
 
             name = d[nameKey];
             score = float.Parse(d[scoreKey]);
-            rank = count + 1;
+            rank = index + 1;
         }
 
         public Result(int r, float s, string n)
