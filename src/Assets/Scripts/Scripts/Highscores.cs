@@ -90,8 +90,7 @@ public class Highscores : MonoBehaviour
     private int submitLevel;
     public void SubmitScore(int score, int level)
     {
-        string s = "Submitting '" + score + "' of username '" + Unity3dProxy.userNameToSend + " to External...";
-        submitStatusText = s;
+        submitStatusText = "Submitting '" + score + "' of username '" + Unity3dProxy.userNameToSend + " to External...";
         submitScore = score;
         submitLevel = level;
         Application.ExternalCall("Unity3dProxy.doSubmitHighScore", Unity3dProxy.gameIdToLoad, submitScore, Unity3dProxy.userNameToSend);
