@@ -22,7 +22,7 @@ public class LeaderBoard : GUIScreen
         get {
             if (_plainWhite == null) {        
                 _plainWhite = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-                _plainWhite.SetPixel(0, 0, (Color)Color.white * 0.3f);
+                _plainWhite.SetPixel(0, 0, Color.white * 0.3f);
                 _plainWhite.Apply();
             }
             return _plainWhite;
