@@ -54,11 +54,11 @@ public class Scoring : MonoBehaviour
     {
         get
         {
-            return (uint)(GameInfo.playerScore ^ cypher);
+            return GameInfo.playerScore ^ cypher;
         }
         set
         {
-            GameInfo.playerScore = ((uint)value ^ cypher);
+            GameInfo.playerScore = (value ^ cypher);
         }
     }
 
@@ -80,22 +80,22 @@ public class Scoring : MonoBehaviour
     }
     	
     public void AddScore(uint amount) {
-        uint value = (uint)(score + (uint)amount);
-        GameInfo.playerScore = (uint)(value ^ cypher);
+        uint value = score + amount;
+        GameInfo.playerScore = (value ^ cypher);
         HUD.instance.UpdateScore(score);
     }
 
     public void StopClock() {
-        gameTime = (float) GameInfo.gameTimer.time;
+        gameTime = GameInfo.gameTimer.time;
         GameInfo.playerStats["time"] = gameTime;
     }
 
     public void SubtractScore(uint amount) {
-        uint value = (score > amount) ? (uint)(score - amount) : 0u;
+        uint value = (score > amount) ? score - amount : 0u;
         if (value < GameInfo.playerStartScore) {
             value = GameInfo.playerStartScore;
         }  
-        GameInfo.playerScore = (uint)(value ^ cypher);
+        GameInfo.playerScore = (value ^ cypher);
         HUD.instance.UpdateScore(score);
     }
 }
