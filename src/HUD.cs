@@ -81,7 +81,7 @@ public class HUD : MonoBehaviour
 	private bool displayWeapons = true;
 	private bool scoreFlickering = false;
 
-	private Translator t;
+	private Translator translator;
 
 	private Color scoreColor;
 
@@ -134,11 +134,11 @@ public class HUD : MonoBehaviour
 		yield return LevelInitialization.WaitUntilReady();
 
 		// Set the text of the static icons.
-		t = Localization.GetTranslator("localization");
+		translator = Localization.GetTranslator("localization");
 		yield return Localization.WaitForTranslator();
-		scoreTitel.texture = tg.GetText(t.Translate("score"), font, fontSize, textColor, Color.black, outLineOffsets);
-		weaponTitel.texture = tg.GetText(t.Translate("weapon"), font, fontSize, textColor, Color.black, outLineOffsets);
-		charName.texture = tg.GetText(t.Translate(CharacterSelection.selectedCharacter != null ? CharacterSelection.selectedCharacter.name : "Mike"), font, fontSize, textColor, Color.black, outLineOffsets);
+		scoreTitel.texture = tg.GetText(translator.Translate("score"), font, fontSize, textColor, Color.black, outLineOffsets);
+		weaponTitel.texture = tg.GetText(translator.Translate("weapon"), font, fontSize, textColor, Color.black, outLineOffsets);
+		charName.texture = tg.GetText(translator.Translate(CharacterSelection.selectedCharacter != null ? CharacterSelection.selectedCharacter.name : "Mike"), font, fontSize, textColor, Color.black, outLineOffsets);
 		ammoTitel.texture = tg.GetText("X", font, fontSize, Color.white, Color.black, outLineOffsets);
 		DisableAmmo();
 
