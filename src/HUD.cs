@@ -202,8 +202,8 @@ public class HUD : MonoBehaviour
 
 	private struct FadeData
 	{
-		public float a, d;
-		public FadeData(float a, float d) { this.a = a; this.d = d; }
+		public float alpha, duration;
+		public FadeData(float alpha, float duration) { this.alpha = alpha; this.duration = duration; }
 	}
 
 	/**
@@ -226,14 +226,14 @@ public class HUD : MonoBehaviour
 	private IEnumerator FadeImpl(FadeData fd)
 	{
 		fading = true;
-		Timer timer = new Timer(fd.d, true);
+		Timer timer = new Timer(fd.duration, true);
 		float start = hudAlpha;
 		while (timer)
 		{
-			hudAlpha = Mathf.Lerp(start, fd.a, timer.progress);
+			hudAlpha = Mathf.Lerp(start, fd.alpha, timer.progress);
 			yield return null;
 		}
-		hudAlpha = fd.a;
+		hudAlpha = fd.alpha;
 		fading = false;
 	}
 
