@@ -433,7 +433,7 @@ public class HUDIcon : MonoBehaviour {
 		if(stretching != ContentStretch.stretch)
 		{
 			float nScale = rect.height / texture.height;
-			float newWidth = (float)texture.width * nScale;
+			float newWidth = texture.width * nScale;
 			
 			if (stretching == ContentStretch.fitWidthRightAligned)
 				rect.x = rect.x + rect.width - newWidth;
