@@ -517,20 +517,20 @@ public class HUDIcon : MonoBehaviour {
 			}
 		}
 		else {
-			int digitCount = 0;
-			// digitCount is the number of leading zeroes
+			int leadingZeroes = 0;
+			// leadingZeroes is the number of leading zeroes
 			for(int i=0; i<location.Length; ++i) {
-				if(!Utils.HasDigit(number, i)) ++digitCount;
+				if(!Utils.HasDigit(number, i)) ++leadingZeroes;
 			}
 
 			for(int i=0; i<location.Length; ++i) {
-				int ri = (location.Length-1)-i - digitCount;
+				int ri = (location.Length-1)-i - leadingZeroes;
 				if(ri < 0) break;
 				int frame = Utils.HasDigit(number, i) || !hideExcessDigits ? Utils.GetDigit(number, i) : 15;
 				location[ri].SetFrame(frame);				
 			}
 
-			for (int i = 0; i < digitCount; i++)
+			for (int i = 0; i < leadingZeroes; i++)
 			{
 				int ri = (location.Length - 1) - i;
 				location[ri].SetFrame(15);
@@ -548,20 +548,20 @@ public class HUDIcon : MonoBehaviour {
 			}
 		}
 		else {
-			int digitCount = 0;
-			// digitCount is the number of leading zeroes
+			int leadingZeroes = 0;
+			// leadingZeroes is the number of leading zeroes
 			for(int i=0; i<location.Count; ++i) {
-				if(!Utils.HasDigit(number, i)) ++digitCount;
+				if(!Utils.HasDigit(number, i)) ++leadingZeroes;
 			}
 			
 			for(int i=0; i<location.Count; ++i) {
-				int ri = (location.Count-1)-i - digitCount;
+				int ri = (location.Count-1)-i - leadingZeroes;
 				if(ri < 0) break;
 				int frame = Utils.HasDigit(number, i) || !hideExcessDigits ? Utils.GetDigit(number, i) : 15;
 				location[ri].SetFrame(frame);				
 			}
 
-			for (int i = 0; i < digitCount; i++)
+			for (int i = 0; i < leadingZeroes; i++)
 			{
 				int ri = (location.Count - 1) - i;
 				location[ri].SetFrame(15);
