@@ -11,7 +11,7 @@ public class SupahNinjasCamEffect : MonoBehaviour {
     public float defaultFadeDuration = .5f;
 
     void Awake() {
-        colorEffect = base.gameObject.GetComponentInChildren<GrayscaleMapEffect>();
+        colorEffect = gameObject.GetComponentInChildren<GrayscaleMapEffect>();
     }
 
     public Coroutine SetEffect(CamShaderSettings css) {
