@@ -258,9 +258,9 @@ public class CharControl : MonoBehaviour
     }
 
 
-    public void SetDirection(Direction _direction)
+    public void SetDirection(Direction dir)
     {
-        if (_direction == Direction.Left)
+        if (dir == Direction.Left)
             direction = -Vector3.right;
         else
             direction = Vector3.right;
