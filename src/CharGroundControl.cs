@@ -176,9 +176,9 @@ public class CharGroundControl : MonoBehaviour
         pushbackVelocity += v;
     }
 
-    public void SetForce(Vector3 v, bool adative)
+    public void SetForce(Vector3 v, bool additive)
     {
-        if(adative)
+        if(additive)
         {
             SetForce(v);
         }
