@@ -91,9 +91,9 @@ public class CharSwingControl : MonoBehaviour
     
     public void Left()
     {
-        bool oldDir = character.control.directionAsEnum == Direction.Right;
+        bool facingRight = character.control.directionAsEnum == Direction.Right;
 
-        if(oldDir)
+        if(facingRight)
         {
             character.control.SetDirection(Direction.Left);
         }
@@ -126,9 +126,9 @@ public class CharSwingControl : MonoBehaviour
 
     public void Right()
     {
-        bool oldDir = character.control.directionAsEnum == Direction.Left;
+        bool facingLeft = character.control.directionAsEnum == Direction.Left;
         
-        if(oldDir)
+        if(facingLeft)
         {
             character.control.SetDirection(Direction.Right);
         }
