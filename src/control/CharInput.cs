@@ -92,16 +92,16 @@ public class CharInput : MonoBehaviour {
 			
 			if (Input.anyKey) inputHandler.AnyKey();
 			
-			bool s = false;
+			bool swingPressed = false;
 			if (Input.GetKey(KeyCode.LeftArrow)|| Input.GetKey(KeyCode.A)) {
-			  s = true;
+			  swingPressed = true;
 			  inputHandler.SwingLeft();
 			}
 			if (Input.GetKey(KeyCode.RightArrow)|| Input.GetKey(KeyCode.D)) {
-			  s = true;
+			  swingPressed = true;
 			  inputHandler.SwingRight();
 			}
-			if (!s) inputHandler.NoSwing();
+			if (!swingPressed) inputHandler.NoSwing();
 			
 			yield return null;
     }
