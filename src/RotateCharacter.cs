@@ -64,8 +64,8 @@ public class RotateCharacter : MonoBehaviour
 				offset *= -1;
 			}
 
-			shoulder.rotation = SetArmRot(offset);
-			model.rotation = SetBodyRot(offset);
+			shoulder.rotation = GetArmRot(offset);
+			model.rotation = GetBodyRot(offset);
 		}
 
 		FollowBone.LateUpdate();
@@ -78,8 +78,8 @@ public class RotateCharacter : MonoBehaviour
 		Timer t = new Timer(rotateTime);
 		while (t)
 		{
-			model.rotation = Quaternion.Lerp(modelRotA, SetBodyRot(Vector3.zero), t.progress);
-			shoulder.rotation = Quaternion.Lerp(armRotA, SetArmRot(Vector3.zero), t.progress);
+			model.rotation = Quaternion.Lerp(modelRotA, GetBodyRot(Vector3.zero), t.progress);
+			shoulder.rotation = Quaternion.Lerp(armRotA, GetArmRot(Vector3.zero), t.progress);
 			yield return null;
 		}
 	}
@@ -97,14 +97,14 @@ public class RotateCharacter : MonoBehaviour
 		model.rotation = Quaternion.LookRotation(c.control.direction);
 	}
 
-	Quaternion SetArmRot(Vector3 offset)
+	Quaternion GetArmRot(Vector3 offset)
 	{
 		Vector3 up = (shoulder.position + offset - c.grappleControl.transform.position).normalized;
 		Vector3 forward = Vector3.Cross(Vector3.Project(c.control.direction, Vector3.right), Vector3.up);
 		return Quaternion.LookRotation(forward, up);
 	}
 
-	Quaternion SetBodyRot(Vector3 offset)
+	Quaternion GetBodyRot(Vector3 offset)
 	{
 		Vector3 up = (c.control.position + offset - c.grappleControl.transform.position).normalized;
 		Vector3 forward = Vector3.Cross(up, model.right);
