@@ -141,7 +141,7 @@ public class CharWeaponControl : MonoBehaviour {
 
 
 		//load Weapon state
-		Weapons activeWeapon = GameInfo.activeWeapon;
+		Weapons savedWeapon = GameInfo.activeWeapon;
 
         Dictionary<Weapons, WeaponState> pickedUpWeapons = new Dictionary<Weapons,WeaponState>();
 
@@ -158,7 +158,7 @@ public class CharWeaponControl : MonoBehaviour {
             }
         }
 
-        int index = FindIndexOfType(activeWeapon);
+        int index = FindIndexOfType(savedWeapon);
 
         SwitchWeapon(index);
     }
