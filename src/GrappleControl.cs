@@ -71,7 +71,7 @@ public class GrappleControl : MonoBehaviour
     #endregion
     RopePointManager rpm;
     #region Methods
-    new void Awake()
+    void Awake()
     {
         this.joint = this.GetComponent<SpringJoint>();
         this.joint.minDistance = GrappleControl.minDist;
