@@ -49,12 +49,12 @@ public class GrappleControl : MonoBehaviour
         }
     }
     
-    void SetChilderenState(GameObject gameObject, bool state)
+    void SetChilderenState(GameObject parent, bool state)
     {
-        int childrenCount = gameObject.transform.childCount;
+        int childrenCount = parent.transform.childCount;
         for(int i = 0; i < childrenCount; i++)
         {
-            Transform child = gameObject.transform.GetChild(i);
+            Transform child = parent.transform.GetChild(i);
             child.gameObject.active = state;
             if(child.childCount > 0)
             {
