@@ -62,8 +62,7 @@ internal class Bez2D
 
 	public float slopeFromT(float t)
 	{
-		float dXdT = 1.0f / (3 * A * t * t + 2 * B * t + C);
-		return dXdT;
+		return 1.0f / (3 * A * t * t + 2 * B * t + C);
 	}
 
 	public float xFromT(float t)
