@@ -197,8 +197,8 @@ public class Element2D : MonoBehaviour
 		Vector3 moved = Event.current.mousePosition;
 		bool xMin = selectionPointRelative.x <= Master2D.manipulatorStyle.border.left;
 		bool xMax = selectionPointRelative.x >= selectionRect.width - Master2D.manipulatorStyle.border.right;
-		bool yMax = selectionPointRelative.y <= Master2D.manipulatorStyle.border.bottom;
-		bool yMin = selectionPointRelative.y >= selectionRect.height - Master2D.manipulatorStyle.border.top;
+		bool yMin = selectionPointRelative.y <= Master2D.manipulatorStyle.border.bottom;
+		bool yMax = selectionPointRelative.y >= selectionRect.height - Master2D.manipulatorStyle.border.top;
 		Rect newRect = rect;
 		if (xMin)
 		{
@@ -208,11 +208,11 @@ public class Element2D : MonoBehaviour
 		{
 			newRect.xMax = Mathf.Max (rect.xMin + Master2D.manipulatorStyle.border.left + Master2D.manipulatorStyle.border.right, selectionRect.xMax + moved.x - selectionPointAbsolute.x);
 		}
-		if (yMax)
+		if (yMin)
 		{
 			newRect.yMin = Mathf.Min(rect.yMax - Master2D.manipulatorStyle.border.top - Master2D.manipulatorStyle.border.bottom, selectionRect.yMin + moved.y - selectionPointAbsolute.y);
 		}
-		else if (yMin)
+		else if (yMax)
 		{
 			newRect.yMax = Mathf.Max (rect.yMin + Master2D.manipulatorStyle.border.top + Master2D.manipulatorStyle.border.bottom, selectionRect.yMax + moved.y - selectionPointAbsolute.y);
 		}
