@@ -229,7 +229,7 @@ public class Element2D : MonoBehaviour
 		return new Vector2(((vec.x - bbx.x) / bbx.width), ((vec.y - bbx.y) / bbx.height));
 	}
 
-	private float SetVal(float x)
+	private float Snap(float x)
 	{
 		if (x <= 0.25f)
 			return 0;
@@ -243,8 +243,8 @@ public class Element2D : MonoBehaviour
 		Vector2 v = new Vector2();
 		if (type == PivotType.fixedAlign)
 		{
-			v.x = SetVal (Mathf.Clamp01(click.x));
-			v.y = SetVal (Mathf.Clamp01(click.y));
+			v.x = Snap (Mathf.Clamp01(click.x));
+			v.y = Snap (Mathf.Clamp01(click.y));
 		}
 		else if (type == PivotType.freeAlign)
 		{
