@@ -108,9 +108,9 @@ public class EncryptedPrefs {
 			content.Clear();
 			if (PlayerPrefs.HasKey(key) && PlayerPrefs.HasKey(hash)) {
 				string cleartext = PlayerPrefs.GetString(key);
-				string md5 = PlayerPrefs.GetString(hash);
+				string storedHash = PlayerPrefs.GetString(hash);
 				
-				if (Support.GetHash(cleartext+Support.GetHash(pass)) == md5) {
+				if (Support.GetHash(cleartext+Support.GetHash(pass)) == storedHash) {
 					string[] keyvalues = cleartext.Split(mainSep);
 					for (int i = 0;i<keyvalues.Length-1;i+=2) {
 						content.Add(keyvalues[i], keyvalues[i+1]);
