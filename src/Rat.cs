@@ -197,7 +197,7 @@ public class Rat : Enemy
 	}
 	protected override IEnumerator Dispose()
 	{
-		Vector3 toPlayer = -1f * (Utils.FlattenZ(playerTrans.position) - Utils.FlattenZ(trans.position)).normalized;
+		Vector3 awayFromPlayer = -1f * (Utils.FlattenZ(playerTrans.position) - Utils.FlattenZ(trans.position)).normalized;
 		
 		StopAllCoroutines();
 		
@@ -211,7 +211,7 @@ public class Rat : Enemy
 		
 		yield return null;
 		
-		Vector3 kickForce = (toPlayer + 2 * Vector3.up).normalized;
+		Vector3 kickForce = (awayFromPlayer + 2 * Vector3.up).normalized;
 		rb.AddForce(kickForce * 8000f);
 		
 		yield return new WaitForSeconds(0.3f);
