@@ -220,9 +220,7 @@ public class Rat : Enemy
 		
 		yield return Ragdoll.CreateAlignedRagdoll(gameObject, ragdoll, ragret);
 		
-		GameObject ragDoll = ragret.ragdoll;
-		
-		FadeOutAndDie fader = ragDoll.gameObject.AddComponent<FadeOutAndDie>();
+		FadeOutAndDie fader = ragret.ragdoll.AddComponent<FadeOutAndDie>();
 		fader.shader = deathShader;
 		
 		if(wave != null)
