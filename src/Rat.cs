@@ -288,22 +288,22 @@ public class RatTeeth : MonoBehaviour
 		{
 			return;
 		}
-		Transform hitEffectPos = null;
+		Transform nearestPos = null;
 		foreach(Transform t in this.hitEffectPos)
 		{
-			if(hitEffectPos == null)
+			if(nearestPos == null)
 			{
-				hitEffectPos = t;
+				nearestPos = t;
 			}
-			else if(Vector3.Distance(t.position, target.transform.position) < Vector3.Distance(hitEffectPos.position, target.transform.position))
+			else if(Vector3.Distance(t.position, target.transform.position) < Vector3.Distance(nearestPos.position, target.transform.position))
 			{
-				hitEffectPos = t;
+				nearestPos = t;
 			}
 		}
 		
-		Vector3 toCam = (Camera.main.transform.position - hitEffectPos.position).normalized;
+		Vector3 toCam = (Camera.main.transform.position - nearestPos.position).normalized;
 		
-		Instantiate(hitEffect, hitEffectPos.position + toCam * 0.5f, target.transform.position.x > transform.position.x ? Quaternion.Euler(0,0,90) : Quaternion.Euler(0,0,-90));
+		Instantiate(hitEffect, nearestPos.position + toCam * 0.5f, target.transform.position.x > transform.position.x ? Quaternion.Euler(0,0,90) : Quaternion.Euler(0,0,-90));
 	}
 	
 	protected void PlayHitSound()
