@@ -196,8 +196,8 @@ public class Wave : MonoBehaviour
   private Goon InstantiateGoon(GameObject prefab, Group group, ref List<Vector3> points, Vector3 spawnPoint)
   {
     points.Add(spawnPoint);
-    GameObject instMelee = Instantiate(prefab, spawnPoint, Quaternion.identity) as GameObject;
-    Goon goon = instMelee.GetComponent<Goon>();
+    GameObject goonObject = Instantiate(prefab, spawnPoint, Quaternion.identity) as GameObject;
+    Goon goon = goonObject.GetComponent<Goon>();
     goon.transform.parent = transform;
     goon.transA = group.pointA;
     goon.transB = group.pointB;
