@@ -21,7 +21,7 @@ public class Wave : MonoBehaviour
   public delegate void WaveCompletionEvent();
   private WaveCompletionEvent notifyCompletion;
   private List<Goon> goons = new List<Goon>();
-  private float maxSpawnOffset = 2.0f;
+  private float minSpawnDistance = 2.0f;
   private Collider[] colliders;
   public FixedCamPoint camPoint = null;
 
@@ -222,7 +222,7 @@ public class Wave : MonoBehaviour
   {
     foreach (Vector3 p in points)
     {
-      if (Vector3.Distance(point, p) < maxSpawnOffset)
+      if (Vector3.Distance(point, p) < minSpawnDistance)
       {
         return false;
       }
