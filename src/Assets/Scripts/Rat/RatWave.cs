@@ -21,7 +21,7 @@ public class RatWave : MonoBehaviour {
     private List<Rat> rats = new List<Rat>();
 
     private bool spawned = false;
-    private bool goonsActive = false;
+    private bool ratsActive = false;
     private ManagedClip waveCompleted;
     private Char c;
     private Collider[] colliders;
@@ -42,10 +42,10 @@ public class RatWave : MonoBehaviour {
                 SpawnRats();
             }
 
-            if (!goonsActive && distSqr < activateRange * activateRange) {
+            if (!ratsActive && distSqr < activateRange * activateRange) {
                 SetRatsActive(true);
             }
-            else if (goonsActive && distSqr > activateRange * activateRange && c.player.alive) {
+            else if (ratsActive && distSqr > activateRange * activateRange && c.player.alive) {
                 SetRatsActive(false);
             }
             yield return null;
