@@ -12,8 +12,8 @@ public class TrafficLane : Bobber {
 
 	private Vector3 startingPos;
 
-	private Vector3 v1;
-	private Vector3 v2;
+	private Vector3 gizmoTarget;
+	private Vector3 gizmoPos;
 
 	public float speed {get; private set;}
 
@@ -89,8 +89,8 @@ public class TrafficLane : Bobber {
 				Vector3 newCenter = center + speed * Time.deltaTime * Vector3.right;
 				center = Vector3.Lerp(center, newCenter, 0.5f);
 				
-				v1 = target;
-				v2 = pos;
+				gizmoTarget = target;
+				gizmoPos = pos;
 			}
 			yield return null;
 		}
@@ -98,8 +98,8 @@ public class TrafficLane : Bobber {
 
 	private void OnDrawGizmos(){
 		Gizmos.color = Color.green;
-		Gizmos.DrawSphere(v1, 0.5f);
-		Gizmos.DrawWireSphere(v2, 1);
+		Gizmos.DrawSphere(gizmoTarget, 0.5f);
+		Gizmos.DrawWireSphere(gizmoPos, 1);
 	}
 	
 }
