@@ -213,9 +213,9 @@ public class TrafficControl : MonoBehaviour {
 			Vector3 delta = v.center - vehicleSequence[i].center;
 
 			float  dist = Mathf.Abs(delta.x);
-			bool fDist = Mathf.Abs(delta.z) <= 6;
+			bool closeInZ = Mathf.Abs(delta.z) <= 6;
 
-			if(fDist && dist < bestDist){
+			if(closeInZ && dist < bestDist){
 				best = vehicleSequence[i];
 				bestDist = dist;
 			}
