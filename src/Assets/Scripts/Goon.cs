@@ -150,12 +150,12 @@ public class Goon : Enemy
 		if(dead || !player.player.alive)
 			return;
 		
-		bool block_helps = false;
+		bool thrown = false;
 		damage = damage.copy;
 		
 		if(player.specialMoves.throwModeActive && 
 			player.weaponControl.activeWeapon.weaponType == WeaponType.CloseRange && !boss){
-			block_helps = true;
+			thrown = true;
 			damage.blockable = false;
 			damage.interupt = true;
 		}
@@ -184,7 +184,7 @@ public class Goon : Enemy
 		}
 		
 		// Force
-		if(!block_helps){
+		if(!thrown){
 			walker.Force(new Vector3(
 				player.control.position.x < transform.position.x ? 
 					damage.force.x : 
