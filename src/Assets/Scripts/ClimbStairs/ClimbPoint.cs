@@ -50,9 +50,9 @@ public class ClimbPoint : Pickup
 
         for (int i = 1; i < steps; i++) {
             float y = b.min.y + i * increment;
-            Vector3 a = new Vector3(center.x + extents.x * facing, y, center.z + extents.z);
-            Vector3 c = new Vector3(center.x + extents.x * facing, y, center.z - extents.z);
-            Gizmos.DrawLine(a, c);
+            Vector3 front = new Vector3(center.x + extents.x * facing, y, center.z + extents.z);
+            Vector3 back = new Vector3(center.x + extents.x * facing, y, center.z - extents.z);
+            Gizmos.DrawLine(front, back);
         }
 
         Vector3 extra = new Vector3(center.x + extents.x * facing, b.max.y, center.z + extents.z);
