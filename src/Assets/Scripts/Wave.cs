@@ -213,8 +213,8 @@ public class Wave : MonoBehaviour
 
   private Vector3 RandomPoint(Vector3 pointA, Vector3 pointB)
   {
-    return Vector3.Lerp(new Vector3(pointA.x, pointA.y, pointA.z),
-                        new Vector3(pointB.x, pointB.y, pointB.z),
+    return Vector3.Lerp(pointA,
+                        pointB,
                         UnityEngine.Random.Range(0.0f, 1.0f));
   }
 
