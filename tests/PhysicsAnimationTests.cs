@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // E8, C5 and the helpers that rest on the stand-in's physics and animation: MovingPlatformParenting, CollisionForward,
-// PlayAnim (AnimPlayer.cs), ObjectFading's layer-masked raycast.
+// PlayAnim, ObjectFading's layer-masked raycast.
 public class PhysicsAnimationTests {
 	static GameObject Box(string name, string tag, Vector3 at, Vector3 size, bool trigger) {
 		GameObject g = new GameObject(name);
