@@ -4,13 +4,13 @@ using Xunit;
 
 // E9, E10, C1–C5: the traffic level, its road, and the cameras, in the example's scenes, driven by keys.
 public class TrafficCameraJobTests {
-	// A level of the example, its objects built and not yet started when 'build' runs; the controls overlay not shown.
-	static Char Level(string scene, System.Action build = null) {
+	// A level of the example, its objects built and not yet started when 'build' runs; the controls overlay not shown unless asked.
+	static Char Level(string scene, System.Action build = null, bool controls = false) {
 		Restart.Game();
 		Scenes.Register();
 		Application.LoadLevel("_Init");
 		Engine.Frame();
-		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = false;
+		GameObject.FindWithTag("Controls").GetComponent<Controls>().showFromStart = controls;
 		Application.LoadLevel(scene);
 		Engine.Frame();
 		if (build != null) build();
@@ -286,7 +286,7 @@ public class TrafficCameraJobTests {
 	}
 
 	[Fact]
-	public void C4_AKeySkipsAnInterruptablePan_NotAnotherOne() {
+	public void C4_AKeySkipsAnInterruptablePan_NotAnotherOne_NorAPressWhileTheControlsListPausesIt() {
 		Level("Level_Traffic");
 		PanManager pans = GameObject.FindWithTag("PanManager").GetComponent<PanManager>();
 		Engine.Frames(10);
@@ -300,6 +300,17 @@ public class TrafficCameraJobTests {
 		Key(KeyCode.Space, 1);
 		Engine.Frames(40);
 		Assert.True(pans.isPanning);
+
+		// The controls list, shown at the level's start, pauses the pan: a key while it is up and the click that closes it don't skip it.
+		Level("Level_Traffic", null, true);
+		pans = GameObject.FindWithTag("PanManager").GetComponent<PanManager>();
+		CamPan pan = pans.camPans[0];
+		Engine.Frames(30);
+		Key(KeyCode.Z, 1);
+		Assert.Equal(0, Time.timeScale);
+		Play.Click("PAUSE_CONTINUE", 40);
+		Assert.True(pans.isPanning);
+		Near((pan.transA.position + pan.transB.position) / 2, Cam().position, 1);
 	}
 
 	// C5

@@ -42,7 +42,7 @@ public class PanManager : MonoBehaviour {
 
   IEnumerator CheckInterupt() {
     while(panning) {
-      if (Input.anyKeyDown) {
+      if (Input.anyKeyDown && Time.timeScale != 0) {
         Interupt();
       }
       yield return null;
